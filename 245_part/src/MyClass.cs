@@ -1,0 +1,128 @@
+using Boo.Lang.Runtime;
+using System;
+using System.Collections;
+using Talnetec.Core;
+
+[Serializable]
+public class MyClass : IParser
+{
+	protected System.Random rnd;
+	protected float t;
+	protected float x;
+	protected float y;
+	protected float z;
+	protected System.Collections.Hashtable eventChannels;
+	protected System.Collections.Hashtable fftBar;
+	public virtual float T
+	{
+		get
+		{
+			return t;
+		}
+		set
+		{
+			t = value;
+		}
+	}
+	public virtual float X
+	{
+		get
+		{
+			return x;
+		}
+		set
+		{
+			x = value;
+		}
+	}
+	public virtual float Y
+	{
+		get
+		{
+			return y;
+		}
+		set
+		{
+			y = value;
+		}
+	}
+	public virtual float Z
+	{
+		get
+		{
+			return z;
+		}
+		set
+		{
+			z = value;
+		}
+	}
+	public virtual System.Collections.Hashtable EventChannels
+	{
+		get
+		{
+			return eventChannels;
+		}
+		set
+		{
+			eventChannels = value;
+		}
+	}
+	public virtual System.Collections.Hashtable FftBar
+	{
+		get
+		{
+			return fftBar;
+		}
+		set
+		{
+			fftBar = value;
+		}
+	}
+	public double rand()
+	{
+		return rnd.NextDouble();
+	}
+	[Boo.Lang.DuckTyped]
+	public object rand(object v)
+	{
+		return RuntimeServices.InvokeBinaryOperator("op_Multiply", (object)(rnd.NextDouble()), v);
+	}
+	[Boo.Lang.DuckTyped]
+	public object rand(object min, object max)
+	{
+		return RuntimeServices.InvokeBinaryOperator("op_Addition", (object)(RuntimeServices.InvokeBinaryOperator("op_Multiply", (object)(rnd.NextDouble()), (object)(RuntimeServices.InvokeBinaryOperator("op_Subtraction", max, min)))), min);
+	}
+	public double s(object v)
+	{
+		return Math.Sin(RuntimeServices.UnboxDouble(v));
+	}
+	public double c(object v)
+	{
+		return Math.Cos(RuntimeServices.UnboxDouble(v));
+	}
+	public object i(object v)
+	{
+		return eventChannels[v];
+	}
+	public object f(object v)
+	{
+		return fftBar[v];
+	}
+	public virtual float Calculate()
+	{
+		return (float)(t * 0.5 - 0.25);
+	}
+	public MyClass()
+	{
+		this.Initialize();
+	}
+	internal void Initialize()
+	{
+		this.rnd = new System.Random();
+		this.t = 0;
+		this.x = 0;
+		this.y = 0;
+		this.z = 0;
+	}
+}

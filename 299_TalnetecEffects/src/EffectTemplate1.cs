@@ -1,0 +1,25 @@
+using Talnetec.Core;
+using OpenTK.Graphics;
+
+namespace Talnetec.Effects
+{
+	public class EffectTemplate1 : Effect
+	{
+		public EffectTemplate1()
+		{
+		}
+		public void Initialize()
+		{
+		}
+		public void Deinitialize()
+		{
+		}
+		
+		public override object Draw()
+		{
+			GL.PushMatrix();
+			GL.PopMatrix();
+			return null;
+		}
+	}
+}

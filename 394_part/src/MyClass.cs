@@ -1,0 +1,87 @@
+using System;
+using System.Collections;
+using Boo.Lang.Runtime;
+
+[Serializable()]
+public class MyClass : Talnetec.Core.IParser {
+
+public double rand()
+{
+    return rnd.NextDouble();
+}
+[Boo.Lang.DuckTyped]
+public object rand(object v)
+{
+    return RuntimeServices.InvokeBinaryOperator("op_Multiply", rnd.NextDouble(), v);
+}
+[Boo.Lang.DuckTyped]
+public object rand(object min, object max)
+{
+    object range = RuntimeServices.InvokeBinaryOperator("op_Subtraction", max, min);
+    object scaled = RuntimeServices.InvokeBinaryOperator("op_Multiply", rnd.NextDouble(), range);
+    return RuntimeServices.InvokeBinaryOperator("op_Addition", scaled, min);
+}
+public double sin(object v) {
+    return Math.Sin(RuntimeServices.UnboxDouble(v));
+}
+public double s(object v) {
+    return Math.Sin(RuntimeServices.UnboxDouble(v));
+}
+public double cos(object v) {
+    return Math.Cos(RuntimeServices.UnboxDouble(v));
+}
+public double c(object v) {
+    return Math.Cos(RuntimeServices.UnboxDouble(v));
+}
+public object i(object v) {
+    return eventChannels[v];
+}
+public object f(object v) {
+    return fftBar[v];
+}
+/* Accessor Functions */
+public virtual float  T{
+    get{return t;}
+    set{t = value;}
+}
+public virtual float  X{
+    get{return x;}
+    set{x = value;}
+}
+public virtual float  Y{
+    get{return y;}
+    set{y = value;}
+}
+public virtual float  Z{
+    get{return z;}
+    set{z = value;}
+}
+public virtual Hashtable  EventChannels{
+    get{return eventChannels;}
+    set{eventChannels = value;}
+}
+public virtual Hashtable  FftBar{
+    get{return fftBar;}
+    set{fftBar = value;}
+}
+public virtual float Calculate() {
+    return (float)(0.9 - t);}
+/* ------  Shared Scope -------*/
+        protected double pi;
+        protected System.Random rnd;
+        protected float t;
+        protected float x;
+        protected float y;
+        protected float z;
+        protected Hashtable eventChannels;
+        protected Hashtable fftBar;
+
+    public MyClass() {
+        pi = 3.1415;
+        rnd = new System.Random();
+        t = 0;
+        x = 0;
+        y = 0;
+        z = 0;
+    }
+}

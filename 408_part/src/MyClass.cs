@@ -1,0 +1,8 @@
+using Talnetec.Core;
+public class MyClass : global::Talnetec.Core.BaseGeneratedParser
+{
+    public override float Calculate()
+    {
+        return (float)(base.f(1) / 18f);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Talnetec.Core.Collections
+{
+	public interface IVisitor<T>
+	{
+		void Visit(T node);
+	}
+}

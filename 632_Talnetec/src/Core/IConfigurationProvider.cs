@@ -1,0 +1,7 @@
+namespace Talnetec.Core
+{
+	public interface IConfigurationProvider
+	{
+		void SetConfiguration();
+	}
+}

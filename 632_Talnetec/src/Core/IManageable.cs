@@ -1,0 +1,9 @@
+namespace Talnetec.Core
+{
+	public interface IManageable
+	{
+		string Key { get; set; }
+
+		void Load();
+	}
+}

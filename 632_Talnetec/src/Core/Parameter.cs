@@ -1,0 +1,12 @@
+using System;
+
+namespace Talnetec.Core
+{
+	public class Parameter : System.Attribute
+	{
+		public Parameter()
+		{
+		}
+
+	}
+}

@@ -1,0 +1,7 @@
+namespace Talnetec.Core {
+	public class MaterialManager : Manager<Material> {
+
+		public MaterialManager() {
+		}
+	}
+}
