@@ -17,6 +17,7 @@ using Application = System.Windows.Forms.Application;
 namespace Talnetec.Player
 {
     using Core = Talnetec.Core.Core;
+    using Configuration = Talnetec.Core.Configuration;
 
     public class KickStart : OpenTK.GameWindow
     {

@@ -26,7 +26,7 @@ namespace Talnetec.Core
         public bool FullScreen;
         public bool MotionBlur;
         public float Progresscount = 666;
-        public float MotionBlurFrames = 0;
+        public int MotionBlurFrames = 0;
         public bool capture = false;
         public float AspectRatio = 1.7777778f ;
         public int Volume = 128;

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
+using Talnetec.Core.Engine3d;
 
 namespace Talnetec.Core
 {

@@ -3,6 +3,7 @@
  * quarter of full scale.
  */
 using System;
+using NAudio.Wave;
 
 namespace Talnetec.Core
 {

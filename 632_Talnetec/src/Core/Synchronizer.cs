@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Xml;
-using Talnetec.Core.Mesh;
 
 
 namespace Talnetec.Core {

@@ -9,6 +9,7 @@ using OpenTK;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Serialization;
+using Configuration = Talnetec.Core.Configuration;
 
 namespace Talnetec.Effects
 {

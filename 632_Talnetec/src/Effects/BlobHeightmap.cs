@@ -6,6 +6,7 @@ using OpenTK.Graphics.OpenGL;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using Talnetec.Core;
+using Configuration = Talnetec.Core.Configuration;
 
 namespace Talnetec.Effects {
 	public class BlobHeightmap : Effect {

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
 using Talnetec.Core;
+using Configuration = Talnetec.Core.Configuration;
 
 namespace Talnetec.Effects
 {

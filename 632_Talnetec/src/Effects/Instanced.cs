@@ -10,6 +10,7 @@ using System.Collections.Generic;
 
 using Talnetec.Core;
 using Talnetec.Core.Engine3d;
+using Configuration = Talnetec.Core.Configuration;
 
 namespace Talnetec.Effects {
    public class Instanced : Effect {

@@ -6,6 +6,7 @@ using OpenTK.Graphics.OpenGL;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using Talnetec.Core.Engine3d;
+using Configuration = Talnetec.Core.Configuration;
 
 namespace Talnetec.Effects
 {

@@ -6,6 +6,7 @@ using OpenTK;
 using OpenTK.Graphics.OpenGL;
 
 using Talnetec.Core;
+using Configuration = Talnetec.Core.Configuration;
 
 namespace Talnetec.Effects
 {

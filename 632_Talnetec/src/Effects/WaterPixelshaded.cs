@@ -4,8 +4,6 @@ using OpenTK;
 using OpenTK.Graphics;
 using OpenTK.Graphics.OpenGL;
 using Talnetec.Core;
-using Talnetec.Core.Structure;
-using Talnetec.Semantics;
 
 namespace Talnetec.Effects
 {
