@@ -56,8 +56,11 @@ namespace Talnetec.Core
 					}
 					else
 					{
-						Monitor.Pulse(thread);
-						Monitor.Exit(thread);
+						lock (thread)
+						{
+							halted = false;
+							Monitor.Pulse(thread);
+						}
 					}
 					halted = false;
 				}
@@ -65,12 +68,11 @@ namespace Talnetec.Core
 				{
 					if (running)
 					{
-						halted = false;
-						Monitor.Pulse(thread);
-						Monitor.Enter(thread);
+						halted = true;
 					}
 					
 				}
+				pause = value;
 
 			}
 		}
@@ -87,9 +89,10 @@ namespace Talnetec.Core
 
 			while (running) {
 
-				if (halted) {//Pause
-					Monitor.Pulse(thread);
-					Monitor.Wait(thread);
+				lock (thread) {
+					while (halted) {//Pause
+						Monitor.Wait(thread);
+					}
 				}
 				// Sleeps for half the buffer length in time at 44100 Hz: 2048 * 0.5 / 44100 * 1000
 				// is about 23.2, truncated to 23 ms per pull.
@@ -110,8 +113,11 @@ namespace Talnetec.Core
 			// Clearing running ends the loop; Abort interrupts a sleep or wait in progress.
 			running = false;
 			halted = false;
-			thread.Abort();
-			thread.Join();
+			if (thread.IsAlive)
+			{
+				thread.Abort();
+				thread.Join();
+			}
 
 
 		}

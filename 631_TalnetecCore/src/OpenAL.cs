@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using OpenTK.Audio;
+using OpenTK.Audio.OpenAL;
 using System.Windows.Forms;
 namespace Talnetec.Core
 {

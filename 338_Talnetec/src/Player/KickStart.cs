@@ -308,12 +308,17 @@ namespace Talnetec.Player
 
             Application.SetCompatibleTextRenderingDefault(true);
 
-            // First pass: --kak must be handled before Configuration.Load, so that the
-            // configuration itself can come from the archive.
+            // First pass: --kak and --demodir must be handled before Configuration.Load, so that
+            // the configuration itself comes from the archive or the demo folder.
             for (int i = 0; i < arguments.Length; ++i)
             {
                 switch (arguments[i])
                 {
+                    case "-d":
+                    case "--demodir":
+                        Kak.DemoDir = arguments[i + 1];
+                        ++i;
+                        break;
                     case "--kak":
                         {
                             // Each option that takes a value reads arguments[i + 1]. If the value
@@ -349,7 +354,7 @@ namespace Talnetec.Player
                         break;
                     case "-d":
                     case "--demodir":
-                        Kak.DemoDir = arguments[i + 1];
+                        // Handled in the first pass; only its value is skipped here.
                         ++i;
                         break;
                     case "--extract":

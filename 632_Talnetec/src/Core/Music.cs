@@ -22,7 +22,7 @@ namespace Talnetec.Core
         {
             if (Kak.Exists("demo.mp3"))
             {
-                mp3stream = new Mp3FileReader(Kak.Open("demo.mp3"));
+                mp3stream = new Mp3FileReader(Kak.Open("demo.mp3"), format => new Mp3FrameDecompressor(format));
             }
             else
             {
@@ -35,8 +35,7 @@ namespace Talnetec.Core
             // The lambda reads the `aggregator` field when each sample arrives, so assigning that
             // field a few lines later still takes effect.
             input.Sample += (s, e) => aggregator.Add(e.Left);
-            // The argument is the desired output latency in milliseconds.
-            waveOutDevice = new DirectSoundOut(80);
+            waveOutDevice = createOutput(Configuration.get().AudioOutputs);
             waveOutDevice.Init(new SampleToWaveProvider(input));
 
             aggregator = new SampleAggregator(1024);
@@ -51,6 +50,36 @@ namespace Talnetec.Core
             sw = new System.Diagnostics.Stopwatch();
 
             SyncMusic();
+        }
+
+        /// <summary>
+        /// The first of the configured outputs that opens; an unknown name is an error.
+        /// </summary>
+        IWavePlayer createOutput(string[] names)
+        {
+            foreach (string name in names)
+            {
+                try
+                {
+                    switch (name)
+                    {
+                        case "Directsound":
+                            // The argument is the desired output latency in milliseconds.
+                            return new DirectSoundOut(80);
+                        case "OpenAL":
+                            return new MusicOutputPlayer(new OpenAL());
+                        case "Null":
+                            return new MusicOutputPlayer(new Null());
+                    }
+                }
+                catch (Exception e)
+                {
+                    console.TraceEvent(System.Diagnostics.TraceEventType.Warning, 0, "audio output {0} failed: {1}", name, e.Message);
+                    continue;
+                }
+                throw new Error("unknown audio output: " + name);
+            }
+            throw new Error("no audio output opens: " + string.Join(", ", names));
         }
 
         /// <summary>
