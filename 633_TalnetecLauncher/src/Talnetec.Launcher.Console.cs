@@ -55,8 +55,8 @@ anything else) i don't give a shit";
             Size res = new Size();
 
             // Keys are matched exactly, so " 1" or "1." miss and the size stays as it was. A null
-            // line from closed input would throw here, since Dictionary rejects null keys.
-            if(r.TryGetValue(System.Console.ReadLine(), out res))
+            // line from closed input is mapped to empty, since Dictionary rejects null keys.
+            if(r.TryGetValue(System.Console.ReadLine() ?? string.Empty, out res))
             {
                 Configuration.get().viewPort.Size = res;
             }
