@@ -1,5 +1,5 @@
 using Talnetec.Core;
-using OpenTK.Graphics;
+using OpenTK.Graphics.OpenGL;
 
 namespace Talnetec.Effects
 {

@@ -1,8 +1,6 @@
 /*
  * Overrides Calculate with a linear expression in inherited t.
  */
-using Talnetec.Utils;
-using Talnetec.Graphics;
 
 namespace MyNameSpace  {
    public class MyClass : Talnetec.Core.BaseGeneratedParser {

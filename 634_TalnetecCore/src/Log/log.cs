@@ -64,7 +64,7 @@ namespace Talnetec.Core.Log
 		public static Logger GetLogger(string name)
 		{
 			object[] args = new object[] { name };
-			return (Logger)Activator.CreateInstance(Configuration.Logger, args);
+			return (Logger)Activator.CreateInstance(Configuration.get().Logger, args);
 		}
 		
 		public virtual void WriteLine(string body) 
