@@ -253,6 +253,12 @@ using System;
 		}
 	}
 
+	//! Sets an input variable by its name in the expression: 't', 'x', 'y' or 'z'
+	public void SetVar(char name, float val)
+	{
+		SetVar("txyz".IndexOf(name), val);
+	}
+
 	//! Gets the value for the parser
 	public float Get()
 	{

@@ -92,8 +92,8 @@ namespace Talnetec.Core
                     throw new Error("Error creating shader program for technique: " + techName);
                 }
                 CurrentTechniqueName = techName;
-                SetVertexByStringArray(t.VertexCode);
-                SetFragmentByStringArray(t.FragmentCode);
+                SetVertexByString(vert);
+                SetFragmentByString(frag);
                 Build();
             }
             CurrentTechniqueName = "default";

@@ -188,7 +188,7 @@ namespace Talnetec.Effects
         }
         public override void Initialize()
         {
-            shader = ShaderManager.LoadShaderByString("BlurMap", vertexShader, fragmentShader);
+            shader = ShaderManager.LoadShaderByString("Blob", vertexShader, fragmentShader);
         }
         void genTetrahedron()
         {

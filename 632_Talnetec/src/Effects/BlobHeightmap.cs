@@ -99,7 +99,7 @@ void main(void)
     normal = gl_NormalMatrix * normalize(gl_Normal);
     uv = gl_MultiTexCoord0.xy;
 	float r = texture2D(Texture1, uv).x;
-    gl_Position =   gl_ModelViewMatrix * (gl_Vertex * r);
+    gl_Position =   gl_ModelViewProjectionMatrix * vec4(gl_Vertex.xyz * r, 1.0);
 	
 }
 ";

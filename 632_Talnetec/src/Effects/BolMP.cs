@@ -192,6 +192,10 @@ namespace Talnetec.Effects {
 
       GL.PushMatrix();
       GL.LoadIdentity();
+      // 006's Glu.Perspective(260, 1, 0.01, 666), lost with Glu: 260 degrees is 100 turned half round.
+      OpenTK.Matrix4 perspective = OpenTK.Matrix4.CreatePerspectiveFieldOfView(OpenTK.MathHelper.DegreesToRadians(100), 1, 0.01f, 666);
+      GL.MultMatrix(ref perspective);
+      GL.Rotate(180, 0, 0, 1);
       m_environmentMap.Bind(0);
       m_baseMap.Bind(1);
       GL.Translate(0.0f, 0.0f, -185.0f);

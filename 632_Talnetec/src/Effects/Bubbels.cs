@@ -237,6 +237,7 @@ namespace Talnetec.Effects
 
             _texture.Bind(1);
 
+            GL.ActiveTexture(TextureUnit.Texture0);
             GL.BindTexture(TextureTarget.TextureBuffer, _dataTextureName);
 
             _shader.Bind();

@@ -33,7 +33,7 @@ namespace Talnetec.Effects
 										)))
 							)   ;
 				}
-				gl_FragColor = c/float(blurPasses+1.0);
+				gl_FragColor = c/(float(blurPasses)+1.0);
 			}";
 
 

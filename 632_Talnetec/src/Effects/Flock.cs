@@ -5,7 +5,7 @@ namespace Talnetec.Effects
 {
 	public class Flock : Effect
 	{
-        FlockPool pool;
+        FlockPool pool = new FlockPool();
 
         [Parameter]
         [DefaultValue(10.0f)]
@@ -18,7 +18,6 @@ namespace Talnetec.Effects
 
 		public override void Initialize()
 		{
-			pool = new FlockPool();
             pool.Reset(50);
 		}
 

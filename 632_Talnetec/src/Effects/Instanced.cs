@@ -20,11 +20,11 @@ namespace Talnetec.Effects {
       
       public override void Initialize() {
          console.TraceInformation("--------------------------------- supported {0} {1}",
-            Util.SupportsExtension("EXT_gpu_shader4"),
-            Util.SupportsExtension("ARB_draw_instanced")
+            Util.SupportsExtension("GL_EXT_gpu_shader4"),
+            Util.SupportsExtension("GL_ARB_draw_instanced")
             );
-         if (!Util.SupportsExtension("EXT_gpu_shader4") 
-               || !Util.SupportsExtension("ARB_draw_instanced")) {
+         if (!Util.SupportsExtension("GL_EXT_gpu_shader4") 
+               || !Util.SupportsExtension("GL_ARB_draw_instanced")) {
             throw new Error("EXT_gpu_shader4 or ARB_draw_instanced not supported.");
          }
          if (filename == null) {
@@ -457,7 +457,9 @@ namespace Talnetec.Effects {
          int iCount = (int)Math.Round(count.Get(Timer));
          
          GL.MatrixMode(MatrixMode.Projection);
+         GL.PushMatrix();
          Matrix4 proj = Matrix4.CreatePerspectiveFieldOfView ((float)Math.PI/2.0f, Configuration.get().AspectRatio, 0.01f, 1000.0f);
+         GL.LoadMatrix(ref proj);
          GL.Translate(0,0,-camDist.Get(Timer));
          
          GL.MatrixMode(MatrixMode.Modelview);
@@ -487,6 +489,9 @@ namespace Talnetec.Effects {
          GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
          vbo.Render(iCount);
          GL.Ext.BindFramebuffer(FramebufferTarget.Framebuffer, dbid);
+         GL.MatrixMode(MatrixMode.Projection);
+         GL.PopMatrix();
+         GL.MatrixMode(MatrixMode.Modelview);
          return null;
       }
 

@@ -39,7 +39,7 @@ void main() {
    vec2 cc = vec2(Xcenter,Ycenter) * Zoom;
    int i = 0;
    float KwModuluMax = 4.0;
-   while ((i<MaxIterations) && ((z.x*z.x)+(z.y*z.y)<=KwModuluMax)) {
+   while ((float(i)<MaxIterations) && ((z.x*z.x)+(z.y*z.y)<=KwModuluMax)) {
       float temp = (z.x-z.y)*(z.x+z.y)+cc.x;
       z.y =2.0*(z.x*z.y)+cc.y;
       z.x =temp;
@@ -47,7 +47,7 @@ void main() {
    }
 
     vec3 color;
-    color = vec3(fract(i / MaxIterations));
+    color = vec3(fract(float(i) / MaxIterations));
     gl_FragColor = vec4(color, 0.5);
 }";
 

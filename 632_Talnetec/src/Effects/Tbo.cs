@@ -261,6 +261,7 @@ namespace Talnetec.Effects
 				m_texture.Bind(1);
 		    }
 		    
+		    GL.ActiveTexture(TextureUnit.Texture0);
 		    GL.BindTexture(TextureTarget.TextureBuffer,textureName);
 		    
 		    GL.Disable(EnableCap.DepthTest);

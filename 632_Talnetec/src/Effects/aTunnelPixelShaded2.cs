@@ -17,8 +17,8 @@ void main(void)
  ;
 
    float x = 2.0+((0.9+sin(h*0.3)*1.0)/length(gl_TexCoord[0].xy))-sin(h*0.2);
-   float y = atan(gl_TexCoord[0].y,gl_TexCoord[0].x)*4/3.14;
-   vec2 xx = vec2(x+0.1*sin(y*3.14+h) ,y+x*sin(h*0.1)*1);
+   float y = atan(gl_TexCoord[0].y,gl_TexCoord[0].x)*4.0/3.14;
+   vec2 xx = vec2(x+0.1*sin(y*3.14+h) ,y+x*sin(h*0.1)*1.0);
    vec4 d = texture2D(bump, vec2(x+h,y+h*0.15+xx.x));
    x += d.x*0.1;
   vec4 dx = 0.5+0.5*(d - texture2D(bump, vec2(x+h,y+h*0.15+xx.x)));
