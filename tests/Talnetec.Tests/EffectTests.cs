@@ -16,7 +16,7 @@ namespace Talnetec.Tests
         const string Color = "System.Drawing.Color, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a";
         const string Vector = "Talnetec.Core.Wot.ParserVector2, Talnetec.Core";
 
-        // What the script gives each effect besides its textures (every Texture parameter gets "tex"):
+        // What the script gives each effect besides its textures (every Texture parameter gets "effects.tex"):
         // each kind of value that Effect.LoadParameter reads is used at least once.
         static readonly Dictionary<string, string[]> parameters = new Dictionary<string, string[]>
         {
@@ -44,13 +44,13 @@ namespace Talnetec.Tests
             {
                 string dir = Gl.NewDemo();
                 WriteData(dir);
-                var script = new StringBuilder("<script><textures><texture name=\"tex\"><filename>tex.png</filename></texture>"
-                    + "<texture name=\"frame\" target=\"color\" width=\"160\" height=\"90\"/></textures><effects>");
+                var script = new StringBuilder("<script><textures><texture name=\"effects.tex\"><filename>tex.png</filename></texture>"
+                    + "<texture name=\"effects.frame\" target=\"color\" width=\"160\" height=\"90\"/></textures><effects>");
                 foreach (Type type in Core.Core.EffectManager.EffectTypes.Values)
                 {
-                    script.AppendFormat("<effect name=\"{0}\" type=\"{0}\" start=\"0\" stop=\"10\"><rendertarget texture=\"frame\"/>", type.Name);
+                    script.AppendFormat("<effect name=\"{0}\" type=\"{0}\" start=\"0\" stop=\"10\"><rendertarget texture=\"effects.frame\"/>", type.Name);
                     var values = type.GetMembers().Where(m => (m as PropertyInfo)?.PropertyType == typeof(Texture) || (m as FieldInfo)?.FieldType == typeof(Texture))
-                        .Where(m => m.IsDefined(typeof(Parameter), true)).Select(m => m.Name + "|texture|tex");
+                        .Where(m => m.IsDefined(typeof(Parameter), true)).Select(m => m.Name + "|texture|effects.tex");
                     string[] given;
                     if (parameters.TryGetValue(type.Name, out given))
                         values = values.Concat(given);
@@ -65,7 +65,7 @@ namespace Talnetec.Tests
 
                 List<Effect> effects = Core.Core.EffectManager.Effects;
                 Assert.Equal(Core.Core.EffectManager.EffectTypes.Count, effects.Count);
-                Texture frame = Manager<Texture>.Get("frame"), tex = Manager<Texture>.Get("tex");
+                Texture frame = Manager<Texture>.Get("effects.frame"), tex = Manager<Texture>.Get("effects.tex");
                 var faults = new List<string>();
                 foreach (Effect effect in effects)
                 {

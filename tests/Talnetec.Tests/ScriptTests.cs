@@ -33,24 +33,24 @@ namespace Talnetec.Tests
                     <splines><spline name='curve'><controlpoint x='0' y='2' t='0' c='0' b='0'/>
                         <controlpoint x='1' y='4' t='0' c='0' b='0'/></spline></splines>
                     <textures>
-                        <texture name='pic'><filename>pic.png</filename></texture>
-                        <texture name='rt' target='color' width='64' height='64'/>
-                        <texture name='out' target='true' width='64' height='64'/>
-                        <texture name='depth' target='depth' width='64' height='64'/>
-                        <texture name='green' target='color' width='8' height='8'/>
+                        <texture name='script.pic'><filename>pic.png</filename></texture>
+                        <texture name='script.rt' target='color' width='64' height='64'/>
+                        <texture name='script.out' target='true' width='64' height='64'/>
+                        <texture name='script.depth' target='depth' width='64' height='64'/>
+                        <texture name='script.green' target='color' width='8' height='8'/>
                     </textures>
                     <include><filename>page.xml</filename></include>
                 </script>");
                 File.WriteAllText(dir + "page.xml", @"<script><effects>
-                    <effect name='a' type='Layer' start='0' stop='10'><rendertarget texture='rt'/>
-                        <parameter name='texture' type='texture' value='pic'/>
+                    <effect name='a' type='Layer' start='0' stop='10'><rendertarget texture='script.rt'/>
+                        <parameter name='texture' type='texture' value='script.pic'/>
                         <parameter name='alpha' type='function' value=""spline('curve')""/></effect>
-                    <effect name='b' type='Layer' start='0' stop='10'><rendertarget texture='out'/>
-                        <parameter name='texture' type='texture' value='rt'/></effect>
-                    <effect name='c' type='BolMP' start='0' stop='10'><rendertarget texture='depth'/>
-                        <parameter name='baseMap' type='texture' value='pic'/>
-                        <parameter name='environmentMap' type='texture' value='pic'/></effect>
-                    <effect name='d' type='ModuleEffect' start='0' stop='10'><rendertarget texture='green'/></effect>
+                    <effect name='b' type='Layer' start='0' stop='10'><rendertarget texture='script.out'/>
+                        <parameter name='texture' type='texture' value='script.rt'/></effect>
+                    <effect name='c' type='BolMP' start='0' stop='10'><rendertarget texture='script.depth'/>
+                        <parameter name='baseMap' type='texture' value='script.pic'/>
+                        <parameter name='environmentMap' type='texture' value='script.pic'/></effect>
+                    <effect name='d' type='ModuleEffect' start='0' stop='10'><rendertarget texture='script.green'/></effect>
                     <effect name='e' type='Text2' start='6' stop='10'><parameter name='Font' value='DejaVu Sans, 40pt'
                         type='System.Drawing.Font, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a'/></effect>
                 </effects></script>");
@@ -69,13 +69,13 @@ namespace Talnetec.Tests
 
                 Core.Core.EffectManager.Draw(TimeSpan.FromSeconds(5));
                 Assert.Equal(ErrorCode.NoError, GL.GetError());
-                Assert.Equal(Gl.Pixels(Manager<Texture>.Get("rt")), Gl.Pixels(Manager<Texture>.Get("out")));
-                Assert.Contains(Gl.Pixels(Manager<Texture>.Get("out")), b => b != 0);
+                Assert.Equal(Gl.Pixels(Manager<Texture>.Get("script.rt")), Gl.Pixels(Manager<Texture>.Get("script.out")));
+                Assert.Contains(Gl.Pixels(Manager<Texture>.Get("script.out")), b => b != 0);
                 var depth = new float[64 * 64];
-                Manager<Texture>.Get("depth").Bind(0);
+                Manager<Texture>.Get("script.depth").Bind(0);
                 GL.GetTexImage(TextureTarget.Texture2D, 0, PixelFormat.DepthComponent, PixelType.Float, depth);
                 Assert.Contains(depth, d => d < 1);
-                Assert.Equal(new byte[] { 0, 255, 0, 255 }, Gl.Pixels(Manager<Texture>.Get("green")).Take(4));
+                Assert.Equal(new byte[] { 0, 255, 0, 255 }, Gl.Pixels(Manager<Texture>.Get("script.green")).Take(4));
             });
         }
 
@@ -95,8 +95,8 @@ namespace Talnetec.Tests
             {
                 string dir = Gl.NewDemo();
                 Directory.CreateDirectory(dir + "pics");
-                SaveHalves(dir + "pics/photo.png");
-                using (var w = new BinaryWriter(File.Create(dir + "pics/block.dds")))
+                SaveHalves(dir + "pics/loaded_png.png");
+                using (var w = new BinaryWriter(File.Create(dir + "pics/loaded_dds.dds")))
                 {
                     var header = new uint[31];                                      // DDSURFACEDESC2
                     header[0] = 124; header[1] = 0x81007; header[2] = header[3] = 4; header[4] = 64;
@@ -109,12 +109,12 @@ namespace Talnetec.Tests
                     for (int i = 0; i < 16; i++)
                         w.Write(i < 8 ? 0xffff0000u : 0xff0000ffu);                  // red rows, then blue rows
                 }
-                File.WriteAllText(dir + "script.xml", "<script><textures><settings texture='photo' clamps='ClampToEdge'"
+                File.WriteAllText(dir + "script.xml", "<script><textures><settings texture='loaded_png' clamps='ClampToEdge'"
                     + " clampt='Repeat' min='Nearest' mag='Nearest'/></textures></script>");
                 Configuration.get().TexturesLoadPath = new[] { "pics/*" };
 
                 Core.Core.LoadScript("script.xml");
-                Texture dds = Manager<Texture>.Get("block"), photo = Manager<Texture>.Get("photo");
+                Texture dds = Manager<Texture>.Get("loaded_dds"), photo = Manager<Texture>.Get("loaded_png");
                 Assert.IsType<TextureFileDDS>(dds);
                 Assert.Equal(new byte[] { 255, 0, 0, 255, 0, 0, 255, 255 }, Gl.Pixels(dds).Where((b, i) => i < 4 || (i >= 32 && i < 36)));
                 Assert.IsType<TextureFile>(photo);
