@@ -17,7 +17,7 @@ public static class LauncherHost
     {
         Kak.DemoDir = demoDir;
         Directory.CreateDirectory(demoDir + "dll");
-        File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", launcher), demoDir + "dll/" + launcher);
+        File.Copy(Path.Combine(Path.GetDirectoryName(typeof(LauncherHost).Assembly.Location), "..", launcher), demoDir + "dll/" + launcher);
         Configuration.Load();
         Configuration.get().Launcher = "dll/" + launcher;
         IConfigurationProvider p = null;

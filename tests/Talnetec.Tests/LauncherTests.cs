@@ -36,7 +36,7 @@ namespace Talnetec.Tests
             // The Player opens at Resolution: the display's mode of that size, else its current one.
             Assert.Equal(DisplayDevice.Default.SelectResolution(1280, 720, 32, 75f), c.Resolution);
 
-            string host = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LauncherHost.exe");
+            string host = Path.Combine(Player.OutDir, "tests", "LauncherHost.exe");
             Process nogo = Process.Start(new ProcessStartInfo("mono",
                 "\"" + host + "\" " + Demo.NewFolder() + " Talnetec.Launcher.WinForms.dll pictureBox1") { UseShellExecute = false });
             Assert.True(nogo.WaitForExit(60000));

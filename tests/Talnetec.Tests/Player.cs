@@ -8,7 +8,7 @@ namespace Talnetec.Tests
     /// <summary>Runs out/Talnetec.Player.exe as a user would, on the tests' X display.</summary>
     static class Player
     {
-        public static readonly string OutDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
+        public static readonly string OutDir = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(Player).Assembly.Location), ".."));
 
         public static Process Start(params string[] arguments)
         {
