@@ -121,9 +121,9 @@ namespace Talnetec.Core
             {
                 ControlChangeEvent cc = (ControlChangeEvent)evt;
                 // Overwrites the last controller value for that channel. Example: value 64 is
-                // reported as "0.50" in the info text.
-                Parser.MidiData[cc.Channel][(int)cc.Controller] = cc.ControllerValue;
-                LastCode = string.Format("cc({0}, {1})", cc.Channel, (int)cc.Controller);
+                // reported as "0.50" in the info text. NAudio counts channels 1-16, the table 0-15.
+                Parser.MidiData[cc.Channel - 1][(int)cc.Controller] = cc.ControllerValue;
+                LastCode = string.Format("cc({0}, {1})", cc.Channel - 1, (int)cc.Controller);
                 raiseInfo(string.Format("{0} = {1:0.00}", LastCode, cc.ControllerValue / 127f));
             }
             if (evt.CommandCode == MidiCommandCode.NoteOn || evt.CommandCode == MidiCommandCode.NoteOff)
@@ -131,8 +131,8 @@ namespace Talnetec.Core
                 NoteEvent note = (NoteEvent)evt;
                 // Note on and note off both store their velocity under the note number, so
                 // whatever velocity the off event carries replaces the on value.
-                Parser.MidiData[note.Channel][note.NoteNumber] = note.Velocity;
-                LastCode = string.Format("note({0}, {1})", note.Channel, note.NoteNumber);
+                Parser.MidiData[note.Channel - 1][note.NoteNumber] = note.Velocity;
+                LastCode = string.Format("note({0}, {1})", note.Channel - 1, note.NoteNumber);
                 raiseInfo(string.Format("{0} = {1:0.00}", LastCode, note.Velocity / 127f));
             }
             if (evt.CommandCode == MidiCommandCode.StartSequence)

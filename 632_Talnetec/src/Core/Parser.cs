@@ -206,6 +206,7 @@ using System;
 		CompilerParameters codeParameters = new CompilerParameters();                                                           // code parameters
 		codeParameters.OutputAssembly = Kak.DemoDir + filename;
 		codeParameters.ReferencedAssemblies.Add("Talnetec.Core.dll");
+		codeParameters.ReferencedAssemblies.Add("OpenTK.dll"); // g() returns an OpenTK.Vector3
 		CompilerResults results = codeProvider.CompileAssemblyFromSource(codeParameters, gen);
 
 		if (results.Errors.Count > 0) {
