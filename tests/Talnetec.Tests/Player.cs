@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Text;
 
 namespace Talnetec.Tests
 {
@@ -11,6 +12,12 @@ namespace Talnetec.Tests
         public static readonly string OutDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 
         public static Process Start(params string[] arguments)
+        {
+            return Start(new StringBuilder(), arguments);
+        }
+
+        /// <summary>As Start; the Player's standard output and error lines are added to output.</summary>
+        public static Process Start(StringBuilder output, params string[] arguments)
         {
             var info = new ProcessStartInfo("mono", "Talnetec.Player.exe " + string.Join(" ", arguments))
             {
@@ -22,8 +29,8 @@ namespace Talnetec.Tests
             };
             info.EnvironmentVariables["ALSOFT_DRIVERS"] = "null";
             Process p = Process.Start(info);
-            p.OutputDataReceived += (s, e) => { };
-            p.ErrorDataReceived += (s, e) => { };
+            p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            p.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
             p.BeginOutputReadLine();
             p.BeginErrorReadLine();
             return p;

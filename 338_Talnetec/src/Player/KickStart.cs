@@ -21,9 +21,6 @@ namespace Talnetec.Player
 
     public class KickStart : OpenTK.GameWindow
     {
-        [DllImport("user32.dll", EntryPoint = "ShowCursor")]
-        private static extern int ShowCursor(bool bShow);
-
         TraceSource console = Logger.get("KickStart");
         static int frameCounter = 0;
         bool die = false;
@@ -261,9 +258,8 @@ namespace Talnetec.Player
             Core.InitAfterGLContextCreation();
             if (Configuration.get().FullScreen)
             {
-                // The returned display counter is ignored. One call hides the cursor only if it
-                // was shown once.
-                KickStart.ShowCursor(false);
+                // Through OpenTK, not user32's ShowCursor, which exists on Windows only.
+                CursorVisible = false;
             }
 
             LoadingScreen loadingScreen = new LoadingScreen();
@@ -343,8 +339,8 @@ namespace Talnetec.Player
                         frameCounter = int.Parse(arguments[i + 1]);
                         tr.TraceInformation("cc:" + frameCounter);
                         // The given value is an output-frame number. It is scaled to sample frames
-                        // so that capture restarts at that frame.
-                        frameCounter *= Configuration.get().MotionBlurFrames;
+                        // so that capture restarts at that frame; without blur one sample is one frame.
+                        frameCounter *= Math.Max(1, Configuration.get().MotionBlurFrames);
                         i++;
                         break;
                     case "-f":
