@@ -1,9 +1,9 @@
 /*
  * Shows a Windows Forms editor beside the render window, listing the known effect types, the
  * effects now running, and a timeline grid with one cell per effect. The constructor fills the
- * type list and the grid once. The running list is rebuilt whenever the effect manager raises
- * EffectlistUpdate. The render loop calls ProcessEvents every frame; it pumps form messages and
- * refreshes the FPS label at most every 100 ms.
+ * type list, the running list and the grid once. The running list is rebuilt whenever the effect
+ * manager raises EffectlistUpdate. The render loop calls ProcessEvents every frame; it pumps form
+ * messages and refreshes the FPS label at most every 100 ms.
  */
 using System.Drawing;
 using System;
@@ -41,12 +41,13 @@ namespace Talnetec.Editor
 			}
 			
 			Core.Core.EffectManager.EffectlistUpdate+= OnEffectlistUpdate; 			
+			OnEffectlistUpdate(this, EventArgs.Empty);
 		
 			// Row counter: each effect gets its own row, in the order the manager lists them, so
 			// cells never share a row.
 			int l = 0;
 			foreach(var effect in Core.Core.EffectManager.Effects){
-				nodeGrid.GridSize = new Size((int)Core.Core.Music.length*10,nodeGrid.GridSize.Height);
+				nodeGrid.GridSize = new Size((int)Core.Core.Music.Length.TotalSeconds*10,nodeGrid.GridSize.Height);
 				// Width comes from duration: an effect running from 2 s to 5 s is (5 - 2) * 10 =
 				// 30 cells wide.
 				var c = new GridCell(new Point((int)(effect.Start.TotalSeconds*gridScale),l++)){
@@ -67,8 +68,8 @@ namespace Talnetec.Editor
 			int j=1;
 			
 			foreach(var effect in Core.Core.EffectManager.Effects){
-				if(effect.Running){
-					i = (j++) + " - " +effect.Name+" (" + effect.GetType() +")  Perf: " + effect.drawTime; 
+				if(effect.Visible(Core.Core.Music.Pos)){
+					i = (j++) + " - " +effect.Name+" (" + effect.GetType() +")  Perf: " + effect.DrawTime; 
 					activeList.Items.Add(i);
 				}
 			}

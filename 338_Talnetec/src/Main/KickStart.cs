@@ -4,12 +4,13 @@
  * then runs the KickStart window. OnLoad hands off to LoadingScreen, which loads textures, the
  * background image and the script. During that time every logger write calls
  * DrawProgressIndicator, which redraws a progress bar on the loading thread. Once the music
- * starts, the seek and editor keys are attached. Each render frame then updates the music samples,
- * draws the effects at the music position and drives the editor if it is visible.
+ * starts, the seek and editor keys are attached. Each render frame then draws the effects at
+ * the music position and drives the editor if it is visible.
  */
 using Talnetec.Core;
 using OpenTK;
 using OpenTK.Graphics;
+using OpenTK.Graphics.OpenGL;
 using OpenTK.Input;
 using System;
 using System.Collections.Generic;
@@ -22,6 +23,10 @@ using Talnetec.Editor;
 
 namespace Talnetec.Main
 {
+	using Configuration = Talnetec.Core.Configuration;
+	using Logger = Talnetec.Core.Log.Logger;
+	using Console = System.Console;
+
 	public class KickStart : GameWindow
 	{	
 		/// <summary>
@@ -48,11 +53,11 @@ namespace Talnetec.Main
 
 			// When a device and resolution are configured, the display mode is changed before
 			// going fullscreen; otherwise only the window state changes.
-			if(Configuration.FullScreen)
+			if(Configuration.get().FullScreen)
 			{
-				if(Configuration.Device != null && Configuration.Resolution != null)
+				if(Configuration.get().Device != null && Configuration.get().Resolution != null)
 				{
-					Configuration.Device.ChangeResolution(Configuration.Resolution);
+					Configuration.get().Device.ChangeResolution(Configuration.get().Resolution);
 					this.WindowState = WindowState.Fullscreen;
 				}
 				else
@@ -63,7 +68,7 @@ namespace Talnetec.Main
 				this.WindowState = WindowState.Normal;
 		}
 
-        protected override void OnResize(OpenTK.Platform.ResizeEventArgs e)
+        protected override void OnResize(EventArgs e)
         {
             Console.WriteLine("got onresizeevent on video :" + e);
             // The height is derived from the width to keep the configured aspect. For example,
@@ -71,12 +76,11 @@ namespace Talnetec.Main
             // 800) / 2 = 112, centring the picture vertically. If the derived height exceeds the
             // window height, YPosition goes negative and the viewport extends past the top and
             // bottom.
-            int heightz = (int) Math.Round((Double) (e.Width /Configuration.AspectRatio));
-            Configuration.YPosition = (e.Height - heightz)/2;
-            Console.WriteLine("after ratio correction :{0}x{1} xpos {2}", e.Width, heightz, Configuration.YPosition);
-			Configuration.Height = heightz;
-			Configuration.Width = e.Width;
-            GL.Viewport(Configuration.XPosition, Configuration.YPosition, Configuration.Width, Configuration.Height);
+            int heightz = (int) Math.Round((Double) (Width /Configuration.get().AspectRatio));
+            Configuration.get().viewPort.Y = (Height - heightz)/2;
+            Console.WriteLine("after ratio correction :{0}x{1} xpos {2}", Width, heightz, Configuration.get().viewPort.Y);
+			Configuration.get().ResizeEventHandler(this, Width, heightz);
+            GL.Viewport(Configuration.get().viewPort);
         }
 
         /// <summary>
@@ -116,7 +120,7 @@ namespace Talnetec.Main
     			GL.PushMatrix(); 
    			
     			//Make sure the viewport is proper
-    			GL.Viewport(Configuration.XPosition, Configuration.YPosition, Configuration.Width, Configuration.Height);
+    			GL.Viewport(Configuration.get().viewPort);
     			
     			//clear screen for new drawing
     			GL.Clear(ClearBufferMask.ColorBufferBit);
@@ -158,15 +162,15 @@ namespace Talnetec.Main
 					// The modelview still holds the translate and scale, so the indicator
 					// coordinates are in the same 0..1 space as the background. Example: left 0.1,
 					// right 0.9, Progress 50 of 200 gives a right edge at 0.1 + 0.8 * 0.25 = 0.3.
-					float i = Configuration.IndicatorLeft + 
-						(Configuration.IndicatorRight - Configuration.IndicatorLeft)*
-						(((float) Progress)/Configuration.Progresscount);
-					GL.Color4(Configuration.IndicatorColor);
+					float i = Configuration.get().Indicator.Left + 
+						(Configuration.get().Indicator.Right - Configuration.get().Indicator.Left)*
+						(((float) Progress)/Configuration.get().Progresscount);
+					GL.Color4(Configuration.get().IndicatorColor);
 					
-					GL.Vertex2(Configuration.IndicatorLeft,Configuration.IndicatorTop);					
-					GL.Vertex2(i,Configuration.IndicatorTop);
-					GL.Vertex2(i,Configuration.IndicatorBottom);
-					GL.Vertex2(Configuration.IndicatorLeft,Configuration.IndicatorBottom);
+					GL.Vertex2(Configuration.get().Indicator.Left,Configuration.get().Indicator.Top);					
+					GL.Vertex2(i,Configuration.get().Indicator.Top);
+					GL.Vertex2(i,Configuration.get().Indicator.Bottom);
+					GL.Vertex2(Configuration.get().Indicator.Left,Configuration.get().Indicator.Bottom);
     			GL.End();
     			
     			GL.PopMatrix();
@@ -178,16 +182,16 @@ namespace Talnetec.Main
     			GL.PopAttrib();
     			
     			// The percentage goes past 100 when more writes occur than Progresscount.
-    			this.Title=string.Format("Loading - {0}% -", 100.0f*((float) Progress)/Configuration.Progresscount);
+    			this.Title=string.Format("Loading - {0}% -", 100.0f*((float) Progress)/Configuration.get().Progresscount);
     			    			
     		}
     		// Counted on every loading-thread call, including those skipped by the 60 ms throttle.
     		Progress++;
     	}
 
-		void die(KeyboardDevice sender, Key key)
+		void die(object sender, KeyboardKeyEventArgs e)
 		{
-			switch(key)
+			switch(e.Key)
 			{
 				case Key.Escape:
 					this.Exit();
@@ -199,21 +203,21 @@ namespace Talnetec.Main
 		/// Left/Right seek 1 second back/forward and Up/Down 10 seconds. E creates the editor on
 		/// first use, then toggles its visibility.
 		/// </summary>
-		void seek(KeyboardDevice sender, Key key)
+		void seek(object sender, KeyboardKeyEventArgs e)
 		{
-			switch(key)
+			switch(e.Key)
 			{
 				case Key.Left:
-					Core.Core.Music.Seek(Core.Core.Music.Pos + TimeSpan.FromSeconds(-1));
+					Core.Core.Music.Pos += TimeSpan.FromSeconds(-1);
 					break;
 				case Key.Right:
-					Core.Core.Music.Seek(Core.Core.Music.Pos + TimeSpan.FromSeconds(1));
+					Core.Core.Music.Pos += TimeSpan.FromSeconds(1);
 					break;
 				case Key.Up:
-					Core.Core.Music.Seek(Core.Core.Music.Pos + TimeSpan.FromSeconds(-10));
+					Core.Core.Music.Pos += TimeSpan.FromSeconds(-10);
 					break;
 				case Key.Down:
-					Core.Core.Music.Seek(Core.Core.Music.Pos + TimeSpan.FromSeconds(10));
+					Core.Core.Music.Pos += TimeSpan.FromSeconds(10);
 					break;
 				case Key.E:
 					if(editor==null){
@@ -228,7 +232,7 @@ namespace Talnetec.Main
 			}
 		}
 		
-		void toggleWidget(KeyboardDevice sender, Key key){
+		void toggleWidget(object sender, KeyboardKeyEventArgs e){
 
 		}
 		
@@ -252,17 +256,15 @@ namespace Talnetec.Main
 
 		
 		public void LoadTextures(string path){
-			foreach (string f in Directory.GetFiles(Configuration.DataDir+Path.GetDirectoryName(path), Path.GetFileName(path)) )
+			foreach (string f in Directory.GetFiles(Kak.DemoDir+Path.GetDirectoryName(path), Path.GetFileName(path)) )
 			{
 				var tmp = Path.GetFileNameWithoutExtension(f);
-				TextureManager.LoadTexture(tmp ,Configuration.DataDir+Path.GetDirectoryName(path)+Path.DirectorySeparatorChar+Path.GetFileName(f));
+				TextureManager.LoadTexture(tmp ,Path.GetDirectoryName(path)+Path.DirectorySeparatorChar+Path.GetFileName(f));
 			}
 		}
          
-		public override void OnRenderFrame(RenderFrameEventArgs e)
+		protected override void OnRenderFrame(FrameEventArgs e)
     	{
-			// Samples are updated before drawing so effects see the audio at the current position.
-			Core.Core.Music.UpdateSamples();
     		Core.Core.EffectManager.Draw(Core.Core.Music.Pos);
     		this.SwapBuffers();
     		
@@ -277,29 +279,29 @@ namespace Talnetec.Main
     		                            
     	}
 
-		private void fullscreenToggler(KeyboardDevice sender, Key key)
+		private void fullscreenToggler(object sender, KeyboardKeyEventArgs e)
 		{
 
 			// Runs on every key-down and reads the live key state, so the toggle fires whenever
 			// Alt and Enter are both held.
-			if((sender[Key.AltLeft]||sender[Key.AltRight]) && sender[Key.Enter])
+			if((Keyboard[Key.AltLeft]||Keyboard[Key.AltRight]) && Keyboard[Key.Enter])
 			{
 				if(this.WindowState == WindowState.Fullscreen)
 				{
 					// The resolution is restored only when the configured device could have
 					// changed it.
-					if(Configuration.Device != null && Configuration.Resolution != null)
-						Configuration.Device.RestoreResolution();
+					if(Configuration.get().Device != null && Configuration.get().Resolution != null)
+						Configuration.get().Device.RestoreResolution();
 					this.WindowState = WindowState.Normal; 
 				}else{
-					if(Configuration.Device != null && Configuration.Resolution != null)
-						Configuration.Device.ChangeResolution(Configuration.Resolution);
+					if(Configuration.get().Device != null && Configuration.get().Resolution != null)
+						Configuration.get().Device.ChangeResolution(Configuration.get().Resolution);
 					this.WindowState = WindowState.Fullscreen;
 				}
 			}
 		}
 
-		public override void OnLoad(EventArgs e)
+		protected override void OnLoad(EventArgs e)
 		{
 			try{
 				base.OnLoad(e);
@@ -316,9 +318,9 @@ namespace Talnetec.Main
 			}
 		}
 
-		public override void OnUnload(EventArgs e)
+		protected override void OnUnload(EventArgs e)
 		{
-            TextureManager.DestructAllTextures();
+            TextureManager.DestroyAllTextures();
 			if(editor != null){
 				editor.Dispose();
 				editor =null;
@@ -328,21 +330,16 @@ namespace Talnetec.Main
 
 		public void LoadingScreen()
 		{
-			// The texture worker is started before any textures or the script are loaded, and
-			// stopped only after the script has been read.
-			Core.Manager<Texture>.StartWorker();
-			foreach (string f in Configuration.TexturesLoadPath)
+			foreach (string f in Configuration.get().TexturesLoadPath)
 			{
 				LoadTextures(f);
 			}
 
-			// The background is loaded synchronously, through PreFork, Load and PostJoin on this
-			// thread, because DrawProgressIndicator binds it on its first redraw.
+			// The background is loaded synchronously, on this thread, because DrawProgressIndicator
+			// binds it on its first redraw.
 			Background = new TextureFile();
-            Background.Filename = Configuration.DataDir + Configuration.LoadingImage;
-			Background.PreFork();
+            Background.Filename = Configuration.get().LoadingImage;
 			Background.Load();
-			Background.PostJoin();
 			
 			// Must be set before the logger hook is installed, or the thread check would reject
 			// every call.
@@ -355,17 +352,10 @@ namespace Talnetec.Main
             this.Keyboard.KeyDown += this.die;
             this.Keyboard.KeyDown += this.fullscreenToggler;
 
-            Manager<Core.Mesh.Scene3d>.StartWorker();
-
             Script s = new Script();
-			s.effectManager = Core.Core.EffectManager;
-			s.LoadXml(Core.Configuration.DataDir + "/script.xml");
+			s.LoadXml("script.xml");
 
-			Manager<Texture>.StopWorker();
-
-			Manager<Core.Mesh.Scene3d>.StopWorker();
-
-			Core.Core.Music.LoadAndPlay(Core.Configuration.DataDir + "demo.ogg");
+			Core.Core.Music.Pause = false;
 
             // Unhooked once the music is playing, so later logging no longer draws the loading
             // screen.
@@ -376,7 +366,7 @@ namespace Talnetec.Main
             this.Keyboard.KeyDown += this.toggleWidget; 
 			
 			//utility key for launcher
-			Configuration.UpdateLinesPrinted("configuration.xml",(int)this.Progress);
+			Configuration.UpdateLinesPrinted((int)this.Progress);
             Console.WriteLine("line written: "+ Progress);
 		}
 
@@ -393,7 +383,7 @@ namespace Talnetec.Main
             string[] pilehash = Directory.GetFiles(".", "Talnetec.Launcher.*.dll");
 
             if (filename != "")
-                pilehash = new string[] { filename };
+                pilehash = new string[] { Kak.DemoDir + filename };
             foreach (string fxs in pilehash)
             {
                 //attempt to load dll
@@ -434,22 +424,25 @@ namespace Talnetec.Main
             Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             Thread.CurrentThread.Name = "MainThread";
 			//load configuration
-			Configuration.Load("configuration.xml");
+			// The demo folder holds configuration.xml, so -d/--data is taken before it is read.
+			for (int i = 0; i + 1 < arguments.Length; i++)
+				if (arguments[i] == "-d" || arguments[i] == "--data") Kak.DemoDir = arguments[i + 1];
+			Configuration.Load();
 
             // Launchers run after the configuration file is read and before the command-line
             // options, which override both.
-            GetConfig(Configuration.Launcher);
+            GetConfig(Configuration.get().Launcher);
 			//parameters need to overwrite configfile settings
             for (int i = 0; i < arguments.Length; i++){
                 switch (arguments[i]){ //hardcodz
 					case "-f":
 					case "--fullscreen":
-						Configuration.FullScreen = arguments[i+1] =="true";
+						Configuration.get().FullScreen = arguments[i+1] =="true";
 						i++;
 						break;
 					case "-d":
 					case "--data":
-						Configuration.DataDir = arguments[i+1];
+						Kak.DemoDir = arguments[i+1];
 						i++;
 						break;
 					default:
@@ -458,7 +451,7 @@ namespace Talnetec.Main
             }
 			
 			Core.Core.Init();
-			using (KickStart kick = new KickStart(Configuration.Width, Configuration.Height))
+			using (KickStart kick = new KickStart(Configuration.get().viewPort.Width, Configuration.get().viewPort.Height))
 			{
 				//is it usefull to start anything else but this after launching?
 				kick.Run();

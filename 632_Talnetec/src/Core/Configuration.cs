@@ -22,7 +22,7 @@ namespace Talnetec.Core
         public Rectangle viewPort;
         [NonSerialized]
         [XmlIgnore]
-        public Type Logger;
+        public Type Logger = typeof(Log.Console);
         public bool FullScreen;
         public bool MotionBlur;
         public float Progresscount = 666;
