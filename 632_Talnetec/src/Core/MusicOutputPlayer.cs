@@ -53,7 +53,8 @@ namespace Talnetec.Core
 
         public void Stop()
         {
-            state = PlaybackState.Stopped;
+            // Waits for a pull in progress, so Music may close the stream once this returns.
+            lock (output) state = PlaybackState.Stopped;
             output.Pause = true;
         }
 
@@ -68,6 +69,7 @@ namespace Talnetec.Core
         private void pull(short[] buffer)
         {
             int count = 0;
+            lock (output)
             if (state == PlaybackState.Playing)
             {
                 if (bytes.Length < buffer.Length * 2)
