@@ -5,14 +5,30 @@ using System.IO;
 
 namespace Talnetec.Tests
 {
-    /// <summary>Runs out/Talnetec.Player.exe as a user would, on the tests' X display.</summary>
+    /// <summary>Runs out/Talnetec.Player.exe (or Talnetec.Main.exe) as a user would, on the tests' X display.</summary>
     static class Player
     {
         public static readonly string OutDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 
         public static Process Start(params string[] arguments)
         {
-            var info = new ProcessStartInfo("mono", "Talnetec.Player.exe " + string.Join(" ", arguments))
+            return Run("Talnetec.Player.exe", arguments);
+        }
+
+        public static Process StartMain(params string[] arguments)
+        {
+            return Run("Talnetec.Main.exe", arguments);
+        }
+
+        /// <summary>Presses a key (an xdotool key name) in the program's GL window.</summary>
+        public static void Key(string key)
+        {
+            Process.Start(new ProcessStartInfo("xdotool", "search --sync --class mono-sgen windowfocus key " + key) { UseShellExecute = false }).WaitForExit();
+        }
+
+        static Process Run(string exe, string[] arguments)
+        {
+            var info = new ProcessStartInfo("mono", exe + " " + string.Join(" ", arguments))
             {
                 WorkingDirectory = OutDir,
                 UseShellExecute = false,
