@@ -6,7 +6,7 @@ using System.Text;
 
 namespace Talnetec.Tests
 {
-    /// <summary>Runs out/Talnetec.Player.exe as a user would, on the tests' X display.</summary>
+    /// <summary>Runs out/Talnetec.Player.exe (or Talnetec.Main.exe) as a user would, on the tests' X display.</summary>
     static class Player
     {
         public static readonly string OutDir = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(Player).Assembly.Location), ".."));
@@ -19,7 +19,41 @@ namespace Talnetec.Tests
         /// <summary>As Start; the Player's standard output and error lines are added to output.</summary>
         public static Process Start(StringBuilder output, params string[] arguments)
         {
-            var info = new ProcessStartInfo("mono", "Talnetec.Player.exe " + string.Join(" ", arguments))
+            return Run("Talnetec.Player.exe", output, arguments);
+        }
+
+        public static Process StartMain(params string[] arguments)
+        {
+            return Run("Talnetec.Main.exe", new StringBuilder(), arguments);
+        }
+
+        /// <summary>Presses a key (an xdotool key name) in the program's first window.</summary>
+        public static void Key(Process program, string key)
+        {
+            Xdotool("windowfocus --sync " + Window(program));
+            Xdotool("key " + key);
+        }
+
+        /// <summary>The X id of the program's first window, once it has one.</summary>
+        public static string Window(Process program)
+        {
+            return Xdotool("search --sync --pid " + program.Id).Split('\n')[0];
+        }
+
+        public static string Xdotool(string arguments)
+        {
+            var info = new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (Process p = Process.Start(info))
+            {
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return output;
+            }
+        }
+
+        static Process Run(string exe, StringBuilder output, string[] arguments)
+        {
+            var info = new ProcessStartInfo("mono", exe + " " + string.Join(" ", arguments))
             {
                 WorkingDirectory = OutDir,
                 UseShellExecute = false,

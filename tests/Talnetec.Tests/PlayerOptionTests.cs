@@ -106,11 +106,11 @@ namespace Talnetec.Tests
             File.WriteAllBytes(dir + "demo.mp3", Enumerable.Repeat(mp3, 6).SelectMany(b => b).ToArray());
             using (Process p = Player.Start("-d", dir))
             {
-                string window = Xdotool("search --sync --pid " + p.Id).Split('\n')[0];
+                string window = Player.Window(p);
                 // The title shows Music.Pos in seconds.
                 Func<double> seconds = () =>
                 {
-                    Match m = Regex.Match(Xdotool("getwindowname " + window), @"^Seconds: (\S+)");
+                    Match m = Regex.Match(Player.Xdotool("getwindowname " + window), @"^Seconds: (\S+)");
                     return m.Success ? double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture) : -1;
                 };
                 Stopwatch watch = Stopwatch.StartNew();
@@ -120,25 +120,14 @@ namespace Talnetec.Tests
                 {
                     double before = seconds();
                     watch.Restart();
-                    Xdotool("key " + key.Item1);
+                    Player.Key(p, key.Item1);
                     Thread.Sleep(300);
                     double moved = seconds() - before - watch.Elapsed.TotalSeconds;
                     Assert.True(Math.Abs(moved - key.Item2) < 0.4, key.Item1 + " moved the music " + moved + " s");
                 }
-                Xdotool("key Escape");
+                Player.Key(p, "Escape");
                 Assert.True(p.WaitForExit(5000), "Escape did not end the run");
                 Assert.Equal(0, p.ExitCode);
-            }
-        }
-
-        static string Xdotool(string arguments)
-        {
-            var info = new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            using (Process p = Process.Start(info))
-            {
-                string output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                return output;
             }
         }
     }
