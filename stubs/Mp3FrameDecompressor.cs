@@ -40,7 +40,7 @@ namespace Talnetec.Core
                 int head = mp3Frame.CrcPresent ? 6 : 4, side = v1 ? (mono ? 17 : 32) : (mono ? 9 : 17);
                 byte[] raw = mp3Frame.RawData;
                 int begin = v1 ? (raw[head] << 1) | (raw[head + 1] >> 7) : raw[head];
-                int own = mp3Frame.FrameLength - head - side;
+                byte[] own = raw.Skip(head + side).Take(mp3Frame.FrameLength - head - side).ToArray();
                 bool enough = reservoir.Count >= begin;
                 // The frame as NLayer reads it: header, side info with main_data_begin 0, then the
                 // borrowed bytes and the frame's own main data.
@@ -49,8 +49,8 @@ namespace Talnetec.Core
                 bytes[4] = 0;
                 if (v1) bytes[5] &= 0x7f;
                 bytes.AddRange(reservoir.Skip(reservoir.Count - begin));
-                bytes.AddRange(raw.Skip(head + side).Take(own));
-                reservoir.AddRange(raw.Skip(head + side).Take(own));
+                bytes.AddRange(own);
+                reservoir.AddRange(own);
                 reservoir.RemoveRange(0, Math.Max(0, reservoir.Count - 512));
                 if (!enough)
                 {
