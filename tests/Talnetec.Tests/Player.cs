@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Talnetec.Tests
 {
@@ -38,6 +39,17 @@ namespace Talnetec.Tests
         public static string Window(Process program)
         {
             return Xdotool("search --sync --pid " + program.Id).Split('\n')[0];
+        }
+
+        /// <summary>Clicks go on the WinForms launcher's form once it shows.</summary>
+        public static void ClickGo()
+        {
+            string form = Xdotool("search --sync --onlyvisible --name ^Launch$").Split('\n')[0];
+            string geometry = Xdotool("getwindowgeometry --shell " + form);
+            int width = int.Parse(Regex.Match(geometry, "WIDTH=([0-9]+)").Groups[1].Value);
+            int height = int.Parse(Regex.Match(geometry, "HEIGHT=([0-9]+)").Groups[1].Value);
+            // go's centre is at (507, 108) of the 551x131 form, which Mono scales to its font
+            Xdotool(string.Format("mousemove --window {0} {1} {2} click 1", form, width * 507 / 551, height * 108 / 131));
         }
 
         public static string Xdotool(string arguments)

@@ -78,7 +78,7 @@ namespace Talnetec.Core
             var deserializer = new XmlSerializer(typeof(Configuration));
 
             using (var writer = new StreamWriter(Kak.DemoDir + filename))
-                deserializer.Serialize(writer, configuration);
+                deserializer.Serialize(writer, get());
         }
 
         [MethodImpl(MethodImplOptions.Synchronized)]
