@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -11,7 +12,11 @@ namespace Talnetec.Tests
         /// <summary>Starts Talnetec.Main.exe on a copy of the example and waits for a frame of its script.</summary>
         static Process StartOnExample(string dir)
         {
-            Process p = Player.StartMain("-d", dir);
+            return WaitForTheScript(Player.StartMain("-d", dir));
+        }
+
+        static Process WaitForTheScript(Process p)
+        {
             Stopwatch watch = Stopwatch.StartNew();
             int drawn = 0;
             while (drawn <= 1000 && !p.HasExited && watch.Elapsed.TotalSeconds < 60)
@@ -36,7 +41,47 @@ namespace Talnetec.Tests
         }
 
         [Fact]
-        public void EOpensTheEditorWithOneTimelineCellPerEffect()
+        public void TheLoadingBarAndTheCountWrittenBackFollowTheCoresLogWrites()
+        {
+            string dir = Player.CopyExample();
+            File.WriteAllText(dir + "configuration.xml", File.ReadAllText(dir + "configuration.xml").Replace("</Title>",
+                "</Title><Progresscount>10</Progresscount><IndicatorColor><float>0</float><float>1</float><float>0</float><float>1</float></IndicatorColor>"));
+            // each expression that does not compile is an error event in the Core's log; then
+            // loading waits for the texture that the test writes into a pipe
+            string layers = "";
+            for (int i = 0; i < 8; i++)
+                layers += "<effect type=\"Layer\" name=\"broken" + i + "\" start=\"0\" stop=\"1\"><parameter name=\"texture\" type=\"texture\" value=\"checker\" />"
+                    + "<parameter name=\"alpha\" type=\"function\" value=\"t + " + i + " +\" /></effect>";
+            File.WriteAllText(dir + "script.xml", File.ReadAllText(dir + "script.xml").Replace("<effects>", "<effects>" + layers)
+                .Replace("</effects>", "</effects><textures><texture name=\"wait\"><filename>wait.png</filename></texture></textures>"));
+            Process.Start("mkfifo", dir + "wait.png").WaitForExit();
+            using (Process p = Player.StartMain("-d", dir))
+            {
+                int bar = 0;
+                Stopwatch watch = Stopwatch.StartNew();
+                while (bar == 0 && !p.HasExited && watch.Elapsed.TotalSeconds < 60)
+                    using (var shot = Player.Screenshot())
+                        for (int y = 0; y < shot.Height; y += 4)
+                            for (int x = 0; x < shot.Width; x += 4)
+                                if (shot.GetPixel(x, y).ToArgb() == Color.Lime.ToArgb()) bar++;
+                if (bar == 0) p.Kill();   // it waits for the pipe
+                Assert.True(bar > 0, "no loading bar");
+                File.WriteAllBytes(dir + "wait.png", File.ReadAllBytes(dir + "textures/checker.png"));
+                WaitForTheScript(p);
+                Player.Key(p, "Escape");
+                Assert.True(p.WaitForExit(10000), "Escape did not end Main");
+            }
+            int count = int.Parse(Regex.Match(File.ReadAllText(dir + "configuration.xml"), "<Progresscount>([0-9]+)</Progresscount>").Groups[1].Value);
+            Assert.True(count > 1, "Progresscount " + count);
+        }
+
+        static bool EditorShown()
+        {
+            return Player.Xdotool("search --onlyvisible --name ^Editor$") != "";
+        }
+
+        [Fact]
+        public void ETogglesTheEditorWithOneTimelineCellPerEffect()
         {
             using (Process p = StartOnExample(Player.CopyExample()))
             {
@@ -56,6 +101,14 @@ namespace Talnetec.Tests
                     }
                     // The grid is 40 px wide (4 s of music): one cell, 24 px high, is at most 39 x 24.
                     Assert.True(cells > 39 * 24, "the Editor's timeline shows fewer than the script's two effects: " + cells);
+
+                    foreach (bool shown in new[] { false, true })
+                    {
+                        Player.Key(p, "e");
+                        watch.Restart();
+                        while (EditorShown() != shown && watch.Elapsed.TotalSeconds < 30) Thread.Sleep(200);
+                        Assert.True(EditorShown() == shown, shown ? "the third E did not show the Editor" : "the second E left the Editor on screen");
+                    }
                 }
                 finally
                 {

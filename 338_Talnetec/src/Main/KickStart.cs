@@ -2,10 +2,11 @@
  * Entry point and main window of the show. Main sets the invariant culture, reads
  * configuration.xml, lets launcher DLLs adjust the configuration, applies command-line options,
  * then runs the KickStart window. OnLoad hands off to LoadingScreen, which loads textures, the
- * background image and the script. During that time every logger write calls
+ * background image and the script. During that time every write to the Core's log calls
  * DrawProgressIndicator, which redraws a progress bar on the loading thread. Once the music
  * starts, the seek and editor keys are attached. Each render frame then draws the effects at
- * the music position and drives the editor if it is visible.
+ * the music position and drives the editor once it exists, hidden too, so that a Hide reaches
+ * the display.
  */
 using Talnetec.Core;
 using OpenTK;
@@ -95,7 +96,7 @@ namespace Talnetec.Main
 		/// we need this to draw, because unlike in a wel behaved animation, we cannot call Render,
 		/// because it gets clogged up with the exact loading thatwe are trying to show the progress of. 
 		/// </remarks>
-    	public void DrawProgressIndicator(object sender, WroteEventArgs e)
+    	public void DrawProgressIndicator(object sender, EventArgs e)
     	{
 
     		//don't draw on content threads.
@@ -268,7 +269,7 @@ namespace Talnetec.Main
     		Core.Core.EffectManager.Draw(Core.Core.Music.Pos);
     		this.SwapBuffers();
     		
-    		if( editor!=null && editor.Visible)
+    		if( editor!=null)
     				editor.ProcessEvents(RenderFrequency);
     		
     		this.Title = string.Format ("Seconds: {0,-20}Time: {1,-20}FPS:{2}"
@@ -345,7 +346,7 @@ namespace Talnetec.Main
 			// every call.
 			mainThread = Thread.CurrentThread;
 			
-            Logger.GeneralWroteEvent += this.DrawProgressIndicator;
+            Talnetec.Core.Logger.ptl.OnIncreased += this.DrawProgressIndicator;
 			Logger.GetLogger("default").Write("installed drapbrogressindicator");
     		
     		//die unless things happen
@@ -359,7 +360,7 @@ namespace Talnetec.Main
 
             // Unhooked once the music is playing, so later logging no longer draws the loading
             // screen.
-            Logger.GeneralWroteEvent -= this.DrawProgressIndicator; 
+            Talnetec.Core.Logger.ptl.OnIncreased -= this.DrawProgressIndicator; 
 			
 			//other game keys
          	this.Keyboard.KeyDown += this.seek;
