@@ -29,6 +29,7 @@ namespace Talnetec.Tests
             animated.SetVar((int)ParserVariables.Z, 3);
             Assert.Equal(3216f, animated.Get(3));
             Assert.Equal(string.Empty, animated.LastErrorText);
+            Assert.Equal(1f, new Parser("t == t ? 1 : 0").Get(3));              // compiles with warning CS1718
 
             Parser bad = new Parser("t +* ");
             Assert.Contains("error", bad.LastErrorText);

@@ -209,7 +209,7 @@ using System;
 		codeParameters.ReferencedAssemblies.Add("OpenTK.dll"); // g() returns an OpenTK.Vector3
 		CompilerResults results = codeProvider.CompileAssemblyFromSource(codeParameters, gen);
 
-		if (results.Errors.Count > 0) {
+		if (results.Errors.HasErrors) {
 			string failedMessage = "";
 			foreach (CompilerError CompErr in results.Errors) failedMessage += CompErr.ToString() + Environment.NewLine;
 			log.TraceEvent(TraceEventType.Error, 35190, failedMessage);
