@@ -59,6 +59,7 @@ namespace Talnetec.Tests
             Parser.MidiData[2][60] = 127;
             Parser p = new Parser("f(3) + spline('s') + g('v').Y + cc(2, 7) + note(2, 60) + cos(0) + sin(0) + (int)rand(5, 6)");
             Assert.Equal(0.25f + 4 + 16 + 1 + 1 + 1 + 5, p.Get(0));
+            Assert.Equal(0.25f + 0.25f + 2 + 0.5f, new Parser("f(1.5 * 2) + f(3, 31.0) + max(t, 0.5) + min(t, 0.5)").Get(2));
 
             Parser missing = new Parser("spline('none')");
             Assert.Equal(0f, missing.Get(0));

@@ -51,6 +51,10 @@ namespace Talnetec.Core
         protected float s(double v) { return (float)Math.Sin(v); }
         protected float cos(double v) { return (float)Math.Cos(v); }
         protected float c(double v) { return (float)Math.Cos(v); }
+        protected float f(double v) { return f((int)v); }
+        protected float f(double v, double decay) { return f((int)v, (int)decay); }
+        protected float max(double v, double w) { return (float)Math.Max(v, w); }
+        protected float min(double v, double w) { return (float)Math.Min(v, w); }
         #endregion
         #region FFT
         /// <summary>
