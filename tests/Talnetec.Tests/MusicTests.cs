@@ -108,6 +108,9 @@ namespace Talnetec.Tests
             var on = new NoteOnEvent(200, 16, 60, 100, 200);
             c.AddEvent(on, 0);
             c.AddEvent(on.OffEvent, 0);
+            var late = new NoteOnEvent(300, 16, 62, 80, 180);
+            c.AddEvent(late, 0);
+            c.AddEvent(late.OffEvent, 0);
             c.AddEvent(new MetaEvent(MetaEventType.EndTrack, 0, 500), 0);
             string file = Demo.NewFolder() + "song.mid";
             MidiFile.Export(file, c);
@@ -127,11 +130,13 @@ namespace Talnetec.Tests
                 midi.DoTick();
                 Assert.Equal(90, Parser.MidiData[15][7]);
                 Assert.Equal(0, Parser.MidiData[15][60]);
+                Assert.Equal(80, Parser.MidiData[15][62]);
 
-                // A seek back replays the file up to the seek point.
+                // A seek back replays the file up to the seek point; the note that starts later is unset.
                 midi.Seek(TimeSpan.FromMilliseconds(250));
                 Assert.Equal(10, Parser.MidiData[15][7]);
                 Assert.Equal(100, Parser.MidiData[15][60]);
+                Assert.False(Parser.MidiData[15].ContainsKey(62));
             }
             finally
             {

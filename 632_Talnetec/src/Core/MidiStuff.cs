@@ -148,11 +148,12 @@ namespace Talnetec.Core
                 return;
             }
             MidiEventCollection events = _midiFile.Events;
+            Array.ForEach(Parser.MidiData, values => values.Clear());
             for (int track = 0; track < events.Tracks; track++)
             {
-                // Resets every cursor and then replays all events before `seekTo`. `MidiData`
-                // therefore ends up holding the latest value each controller and note had at that
-                // time, whether the seek goes forward or back.
+                // Clears `MidiData`, resets every cursor and then replays all events before `seekTo`.
+                // `MidiData` therefore ends up holding the latest value each controller and note had
+                // at that time, whether the seek goes forward or back.
                 _cursor[track] = 0;
             }
 
