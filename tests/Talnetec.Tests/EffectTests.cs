@@ -83,6 +83,31 @@ namespace Talnetec.Tests
             });
         }
 
+        [Fact]
+        public void BlurKeepsTheChannelOrderOfItsTexture()
+        {
+            Gl.Run(() =>
+            {
+                // lengthX 0 and lengthY 256 take each pixel as it is.
+                Load("blur", "<effect name='b' type='Blur' start='0' stop='10'><parameter name='texture' type='texture' value='blur.tex'/>"
+                    + "<parameter name='lengthX' type='function' value='0'/><parameter name='lengthY' type='function' value='256'/></effect>");
+                Texture tex = Manager<Texture>.Get("blur.tex");
+                byte[] before = Gl.Pixels(tex);
+                Core.Core.EffectManager.Draw(TimeSpan.FromSeconds(1));
+                Assert.Equal(before, Gl.Pixels(tex));
+            });
+        }
+
+        /// <summary>Loads a script of these effects, with the textures name.tex (tex.png) and name.frame.</summary>
+        static void Load(string name, string effects)
+        {
+            string dir = Gl.NewDemo();
+            WriteData(dir);
+            File.WriteAllText(dir + "script.xml", "<script><textures><texture name='" + name + ".tex'><filename>tex.png</filename></texture><texture name='"
+                + name + ".frame' target='color' width='160' height='90'/></textures><effects>" + effects + "</effects></script>");
+            Core.Core.LoadScript("script.xml");
+        }
+
         /// <summary>The files the script names: a texture, a .utd scene, a Morpher grid, an Instanced mesh.</summary>
         static void WriteData(string dir)
         {

@@ -19,7 +19,7 @@ namespace Talnetec.Effects {
             int[] width = new int[1], height = new int[1];
             GL.GetTexLevelParameter(TextureTarget.Texture2D, 0, GetTextureParameter.TextureWidth, width);
             GL.GetTexLevelParameter(TextureTarget.Texture2D, 0, GetTextureParameter.TextureHeight, height);
-            GL.GetTexImage(TextureTarget.Texture2D, 0, PixelFormat.Rgba, PixelType.UnsignedInt8888, data);
+            GL.GetTexImage(TextureTarget.Texture2D, 0, PixelFormat.Rgba, PixelType.UnsignedByte, data);
             short aX = Convert.ToInt16(lengthX.Get(Timer));
             int aY = Convert.ToInt32(lengthY.Get(Timer));
             unchecked {
