@@ -33,7 +33,7 @@ namespace Talnetec.Tests
                     <splines><spline name='curve'><controlpoint x='0' y='2' t='0' c='0' b='0'/>
                         <controlpoint x='1' y='4' t='0' c='0' b='0'/></spline></splines>
                     <textures>
-                        <texture name='script.pic'><filename>pic.png</filename></texture>
+                        <texture name='script.pic' clamp='edge'><filename>pic.png</filename></texture>
                         <texture name='script.rt' target='color' width='64' height='64'/>
                         <texture name='script.out' target='true' width='64' height='64'/>
                         <texture name='script.depth' target='depth' width='64' height='64'/>
@@ -76,6 +76,10 @@ namespace Talnetec.Tests
                 GL.GetTexImage(TextureTarget.Texture2D, 0, PixelFormat.DepthComponent, PixelType.Float, depth);
                 Assert.Contains(depth, d => d < 1);
                 Assert.Equal(new byte[] { 0, 255, 0, 255 }, Gl.Pixels(Manager<Texture>.Get("script.green")).Take(4));
+                int wrap;
+                Manager<Texture>.Get("script.pic").Bind(0);
+                GL.GetTexParameter(TextureTarget.Texture2D, GetTextureParameter.TextureWrapT, out wrap);
+                Assert.Equal((int)TextureWrapMode.ClampToEdge, wrap);
             });
         }
 

@@ -250,8 +250,8 @@ namespace Talnetec.Core
 			if (rootNode.Attributes.GetNamedItem("clamp") != null) {
 				switch(rootNode.Attributes.GetNamedItem("clamp").InnerText) {
 					case "edge":
-						t.ClampS = TextureWrapMode.Clamp;
-						t.ClampT = TextureWrapMode.Clamp;
+						t.ClampS = TextureWrapMode.ClampToEdge;
+						t.ClampT = TextureWrapMode.ClampToEdge;
 						break;
 					case "repeat":
 						t.ClampS = TextureWrapMode.Repeat;
