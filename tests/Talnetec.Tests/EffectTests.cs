@@ -98,6 +98,23 @@ namespace Talnetec.Tests
             });
         }
 
+        [Fact]
+        public void GridDrawsTheSameAfterBlurMapAsAlone()
+        {
+            Gl.Run(() =>
+            {
+                Load("blurmap", "<effect name='b' type='BlurMap' start='0' stop='10'><rendertarget texture='blurmap.frame'/><parameter name='texture' type='texture'"
+                    + " value='blurmap.tex'/><parameter name='blurmap' type='texture' value='blurmap.tex'/></effect><effect name='g' type='Grid' start='0'"
+                    + " stop='10'><rendertarget texture='blurmap.frame'/><parameter name='texture' type='texture' value='blurmap.tex'/></effect>");
+                Texture frame = Manager<Texture>.Get("blurmap.frame");
+                Core.Core.EffectManager.Draw(TimeSpan.FromSeconds(1));
+                byte[] afterBlurMap = Gl.Pixels(frame);
+                Core.Core.EffectManager.Effects[0].Enabled = false;         // Gl.Pixels left unit 0 active, as a fresh start
+                Core.Core.EffectManager.Draw(TimeSpan.FromSeconds(1));
+                Assert.Equal(Gl.Pixels(frame), afterBlurMap);
+            });
+        }
+
         /// <summary>Loads a script of these effects, with the textures name.tex (tex.png) and name.frame.</summary>
         static void Load(string name, string effects)
         {

@@ -118,9 +118,6 @@ void main(void)
 			int fboId;
 			GL.GetInteger(GetPName.FramebufferBinding, out fboId);			
 
-			GL.PushAttrib(AttribMask.ViewportBit);
-			GL.Viewport(0, 0, renderBuffer.Width, renderBuffer.Height);
-
 			m_radius.SetVar(0,Timer);
 			float m_factor = m_radius.Get(Timer);
 			if (m_alpha != null) {
@@ -139,6 +136,9 @@ void main(void)
 			m_texture.Bind(0);
 			shader.SetUniform("Texture1", 1);
 			m_blurmap.Bind(1);
+			// Pushed after the binds: Mesa forgets texture state changed under a narrower push, and the PopAttrib around each effect left unit 1 active.
+			GL.PushAttrib(AttribMask.ViewportBit);
+			GL.Viewport(0, 0, renderBuffer.Width, renderBuffer.Height);
 
 		    renderBuffer.BindFBO();
 			shader.SetUniform("texoffs",new Vector2(uoffs.Get(Timer), voffs.Get(Timer)));
