@@ -81,7 +81,8 @@ namespace Talnetec.Tests
                 before.Restart();
                 m.Pause = false;
                 Thread.Sleep(100);
-                Assert.InRange(m.Pos - paused, TimeSpan.FromSeconds(0.09), before.Elapsed);
+                // as above, 0.03 s either way for the stream's position, which Pos re-bases on
+                Assert.InRange((m.Pos - paused).TotalSeconds, 0.07, before.Elapsed.TotalSeconds + 0.03);
 
                 // Seeking moves the stream and re-bases the clock on it: 0.1 s before the end,
                 // playback ends soon after.

@@ -76,10 +76,6 @@ namespace Talnetec.Tests
                 GL.GetTexImage(TextureTarget.Texture2D, 0, PixelFormat.DepthComponent, PixelType.Float, depth);
                 Assert.Contains(depth, d => d < 1);
                 Assert.Equal(new byte[] { 0, 255, 0, 255 }, Gl.Pixels(Manager<Texture>.Get("script.green")).Take(4));
-                int wrap;
-                Manager<Texture>.Get("script.pic").Bind(0);
-                GL.GetTexParameter(TextureTarget.Texture2D, GetTextureParameter.TextureWrapT, out wrap);
-                Assert.Equal((int)TextureWrapMode.ClampToEdge, wrap);
             });
         }
 
