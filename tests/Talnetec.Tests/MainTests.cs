@@ -60,10 +60,7 @@ namespace Talnetec.Tests
                 int bar = 0;
                 Stopwatch watch = Stopwatch.StartNew();
                 while (bar == 0 && !p.HasExited && watch.Elapsed.TotalSeconds < 60)
-                    using (var shot = Player.Screenshot())
-                        for (int y = 0; y < shot.Height; y += 4)
-                            for (int x = 0; x < shot.Width; x += 4)
-                                if (shot.GetPixel(x, y).ToArgb() == Color.Lime.ToArgb()) bar++;
+                    bar = Pixels(Color.Lime);
                 if (bar == 0) p.Kill();   // it waits for the pipe
                 Assert.True(bar > 0, "no loading bar");
                 File.WriteAllBytes(dir + "wait.png", File.ReadAllBytes(dir + "textures/checker.png"));
@@ -73,6 +70,17 @@ namespace Talnetec.Tests
             }
             int count = int.Parse(Regex.Match(File.ReadAllText(dir + "configuration.xml"), "<Progresscount>([0-9]+)</Progresscount>").Groups[1].Value);
             Assert.True(count > 1, "Progresscount " + count);
+        }
+
+        /// <summary>How many pixels of a screenshot have exactly this colour.</summary>
+        static int Pixels(Color color)
+        {
+            int n = 0;
+            using (var shot = Player.Screenshot())
+                for (int y = 0; y < shot.Height; y++)
+                    for (int x = 0; x < shot.Width; x++)
+                        if (shot.GetPixel(x, y).ToArgb() == color.ToArgb()) n++;
+            return n;
         }
 
         static bool EditorShown()
@@ -92,13 +100,7 @@ namespace Talnetec.Tests
                     Stopwatch watch = Stopwatch.StartNew();
                     // The Editor paints from Main's render loop: poll until its timeline shows.
                     while (cells <= 39 * 24 && watch.Elapsed.TotalSeconds < 30)
-                    {
-                        cells = 0;
-                        using (var shot = Player.Screenshot())
-                            for (int y = 0; y < shot.Height; y++)
-                                for (int x = 0; x < shot.Width; x++)
-                                    if (shot.GetPixel(x, y).ToArgb() == Color.Thistle.ToArgb()) cells++;
-                    }
+                        cells = Pixels(Color.Thistle);
                     // The grid is 40 px wide (4 s of music): one cell, 24 px high, is at most 39 x 24.
                     Assert.True(cells > 39 * 24, "the Editor's timeline shows fewer than the script's two effects: " + cells);
 

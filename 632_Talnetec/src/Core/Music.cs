@@ -64,7 +64,8 @@ namespace Talnetec.Core
                     switch (name)
                     {
                         case "Directsound":
-                            // DirectSoundOut fails only in Play: without a DirectSound device the next output is tried.
+                            // DirectSoundOut fails only in Play: without a DirectSound device the next
+                            // output is tried.
                             if (!DirectSoundOut.Devices.Any()) continue;
                             // The argument is the desired output latency in milliseconds.
                             return new DirectSoundOut(80);
