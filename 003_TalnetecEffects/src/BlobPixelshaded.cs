@@ -196,6 +196,7 @@ namespace Talnetec.Effects
                 GL.Vertex3(((Vertex)this.vertices[i3]).x * r, ((Vertex)this.vertices[i3]).y * r, ((Vertex)this.vertices[i3]).z * r);
             }
 			GL.End();
+			GL.UseProgram(0);
 			GL.PopMatrix();
             GL.Disable(EnableCap.TextureGenS);
             GL.Disable(EnableCap.TextureGenT);
