@@ -37,6 +37,8 @@ namespace Talnetec.Effects {
             width=new int[1];
             GL.GetTexLevelParameter(TextureTarget.Texture2D, 0, GetTextureParameter.TextureWidth, tmp);
             GL.GetTexLevelParameter(TextureTarget.Texture2D, 0, GetTextureParameter.TextureHeight, width);
+            if (data.Length < tmp[0]*width[0])
+                data = new uint[tmp[0]*width[0]];
 
             // texture pixel data reading
             GL.GetTexImage(TextureTarget.Texture2D, 0, PixelFormat.Rgba, 
@@ -47,7 +49,7 @@ namespace Talnetec.Effects {
             int heightCut=Convert.ToInt32(lengthY.Calculate());
 
             bindingSize=tmp[0];
-            j=bindingSize;
+            j=bindingSize-1;
 
             for (i=1;i<width[0];i++) {
 
