@@ -32,7 +32,7 @@ namespace Talnetec.Effects
 
 			void main(void)
 			{
-				vec4 c;
+				vec4 c = vec4(0.0);
 				for (float i = 0.0; i < 2.0*3.14; i += 2.0*3.14/float(blurPasses)) {
 					c += texture2D( Texture0, 
 							texCoord + 
@@ -106,7 +106,7 @@ namespace Talnetec.Effects
 
 			shader.Bind ();
 			{
-				shader.SetUniform ("blurPasses",(float)passesV);
+				shader.SetUniform ("blurPasses",passesV);
 				shader.SetUniform ("blurRadius",(float)radiusV);
 				shader.SetUniform ("distortRadius",(float)distortV);
 
@@ -116,6 +116,8 @@ namespace Talnetec.Effects
 				GL.LoadIdentity();
 
 				GL.Enable(EnableCap.Texture2D);
+				shader.SetUniform ("Texture1", 1);
+				distortMap.Bind (1);
 				shader.SetUniform ("Texture0", 0);
 				textureMap.Bind (0);
 
