@@ -63,7 +63,7 @@ public class MyClass: Talnetec.Core.IParser {
     /// Resets time and position to zero and creates a new Random, leaving the tables as they were.
     /// </summary>
     internal void Initialize() {
-        pi = 3.1415;
+        pi = Math.PI;
         rnd = new Random();
         t = 0;
         x = 0;
