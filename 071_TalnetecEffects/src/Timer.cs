@@ -19,7 +19,7 @@ namespace Talnetec.Effects
 		private DateTime time = DateTime.Now;
 		public Hashtable Draw(Hashtable parameters)
 		{
-			parameters ["timer"] = (time.Ticks - DateTime.Now.Ticks) * 0.0000001;
+			parameters ["timer"] = (DateTime.Now.Ticks - time.Ticks) * 0.0000001;
 			return parameters;
 		}
 	}
