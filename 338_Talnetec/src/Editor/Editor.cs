@@ -91,6 +91,8 @@ namespace Talnetec.Editor
 		/// </summary>
 		protected override void Dispose( bool disposing )
 		{
+			if( disposing )
+				Core.Core.EffectManager.EffectlistUpdate -= OnEffectlistUpdate;
 			if( disposing && components != null)
 				components.Dispose();
 			base.Dispose( disposing );
