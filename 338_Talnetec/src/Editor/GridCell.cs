@@ -52,6 +52,8 @@ namespace Talnetec.Editor
 			    
 
 				g.DrawString(text,font, Brushes.Black,area,textFormat);
+				font.Dispose();
+				textFormat.Dispose();
 			}
 		}
 }
