@@ -229,6 +229,7 @@ namespace Talnetec.Editor {
                         e.Graphics.DrawString(String.Format("{0}, {1}", x, y), gridCoordFont, Brushes.Black, p);
                     }
                 }
+                gridCoordFont.Dispose();
             }
         }
         protected override void OnMouseClick(MouseEventArgs e) {
@@ -353,6 +354,7 @@ namespace Talnetec.Editor {
             if (disposing && (components != null)) {
                 components.Dispose();
             }
+            if (disposing) { gridLinesPen.Dispose(); cursorPen.Dispose(); }
             base.Dispose(disposing);
         }
 
