@@ -116,8 +116,9 @@ namespace Talnetec.Main
 				
     			//Flag all Attributes for pushing to stack, because we don't know or want to know what settings have been set already, maybe even by a prior function call/iteration.
     			GL.PushAttrib(AttribMask.AllAttribBits);
-    			// Attributes and the modelview matrix are pushed so that the loading code's GL
+    			// Attributes and both matrices are pushed so that the loading code's GL
     			// state is restored after the bar is drawn.
+    			GL.MatrixMode(MatrixMode.Modelview);
     			GL.PushMatrix(); 
    			
     			//Make sure the viewport is proper
@@ -129,6 +130,7 @@ namespace Talnetec.Main
     			// Identity projection and modelview make drawing coordinates normalised device
     			// coordinates from -1 to 1.
     			GL.MatrixMode(MatrixMode.Projection);
+    			GL.PushMatrix();
     			GL.LoadIdentity();
     			
     			GL.MatrixMode(MatrixMode.Modelview);
@@ -174,6 +176,8 @@ namespace Talnetec.Main
 					GL.Vertex2(Configuration.get().Indicator.Left,Configuration.get().Indicator.Bottom);
     			GL.End();
     			
+    			GL.PopMatrix();
+    			GL.MatrixMode(MatrixMode.Projection);
     			GL.PopMatrix();
 
                 //Finish
