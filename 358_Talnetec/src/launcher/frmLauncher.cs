@@ -204,6 +204,7 @@ namespace launcher
             // 
             this.comboBoxResosulotions.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.comboBoxResosulotions.BackColor = System.Drawing.Color.Black;
+            this.comboBoxResosulotions.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.comboBoxResosulotions.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this.comboBoxResosulotions.ForeColor = System.Drawing.Color.White;
             this.comboBoxResosulotions.Location = new System.Drawing.Point(440, 14);
