@@ -77,7 +77,7 @@ public virtual float Calculate() {
         protected Hashtable fftBar;
 
     public MyClass() {
-        pi = 3.1415;
+        pi = Math.PI;
         rnd = new System.Random();
         t = 0;
         x = 0;
