@@ -77,12 +77,17 @@ namespace Talnetec.Core
 			get { return pause; }
 			set {
 				Console.WriteLine("Toggling pause");
-				if (!value) {
+				pause = value;
+				if (value) {
+					AL.SourcePause(source);
+				} else {
 					// A Thread can be started only once, so running keeps later unpauses from
 					// calling Start again.
 					if (!running) {
 						running = true;
 						thread.Start();
+					} else if (AL.GetSourceState(source) == ALSourceState.Paused) {
+						AL.SourcePlay(source);
 					}
 				}
 			}
@@ -106,8 +111,9 @@ namespace Talnetec.Core
 			while (running) {
 				int numBuffers;
 				AL.GetSource(source, ALGetSourcei.BuffersProcessed, out numBuffers);
-				// Until a buffer has been processed, poll again after sleeping one ms.
-				for (int delay = 0; numBuffers == 0; delay++) {
+				// Until a buffer has been processed (none is while paused) or Dispose ends playback,
+				// poll again after sleeping one ms.
+				for (int delay = 0; numBuffers == 0 && running; delay++) {
 					Thread.Sleep(1);
 					AL.GetSource(source, ALGetSourcei.BuffersProcessed, out numBuffers);
 				}
