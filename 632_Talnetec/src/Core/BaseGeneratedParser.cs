@@ -15,7 +15,7 @@ namespace Talnetec.Core
 
         public abstract float Calculate();
 
-        protected double pi = 3.1415;
+        protected double pi = Math.PI;
 
         protected float t = 0;
         protected float x = 0;
