@@ -70,6 +70,7 @@ namespace Talnetec.Core
 
         public float GetInterpolatedKeyframeNormalized(float offset)
         {
+            if (keyframes.Count == 0) return 0;
             return GetInterpolatedKeyframe(offset*LastKeyframeTime);
         }
 
