@@ -82,6 +82,8 @@ namespace Talnetec.Core.Collections
 			
 			foreach (DawgNode c in children) {
 				if (c.IsCyclic(this)){
+					children.Remove(child);
+					child.Parents.Remove(this);
 					throw new DawgCyclicException( String.Format("Adding {0} as child to {1} formed a cycle.", child, this) );
 				}
 			}
@@ -99,6 +101,8 @@ namespace Talnetec.Core.Collections
 			
 			foreach (DawgNode c in children) {
 				if (c.IsCyclic(this)){
+					parents.Remove(parent);
+					parent.Children.Remove(this);
 					throw new DawgCyclicException( String.Format("Adding {0} as parent to {1} formed a cycle.", parent, this) );
 				}
 			}
