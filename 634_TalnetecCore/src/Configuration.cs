@@ -113,10 +113,10 @@ namespace Talnetec.Core {
 			nodeIndicator = xmlDoc.SelectSingleNode("//configuration/indicator/color");
 			if( nodeIndicator != null)
 			{	
-				IndicatorColor[0] = Convert.ToSingle(nodeIndicator.Attributes["r"].Value);
-				IndicatorColor[1] = Convert.ToSingle(nodeIndicator.Attributes["g"].Value);
-				IndicatorColor[2] = Convert.ToSingle(nodeIndicator.Attributes["b"].Value);
-				IndicatorColor[3] = Convert.ToSingle(nodeIndicator.Attributes["a"].Value);
+				IndicatorColor[0] = Convert.ToSingle(nodeIndicator.Attributes["r"].Value, CultureInfo.InvariantCulture);
+				IndicatorColor[1] = Convert.ToSingle(nodeIndicator.Attributes["g"].Value, CultureInfo.InvariantCulture);
+				IndicatorColor[2] = Convert.ToSingle(nodeIndicator.Attributes["b"].Value, CultureInfo.InvariantCulture);
+				IndicatorColor[3] = Convert.ToSingle(nodeIndicator.Attributes["a"].Value, CultureInfo.InvariantCulture);
 				
 			}
 			else

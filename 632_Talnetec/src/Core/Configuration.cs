@@ -56,7 +56,8 @@ namespace Talnetec.Core
             var deserializer = new XmlSerializer(typeof(Configuration));
             if(!Kak.Exists(filename))
                 Save(filename);
-            configuration = (Configuration)deserializer.Deserialize(Kak.Open(filename));
+            using (var stream = Kak.Open(filename))
+                configuration = (Configuration)deserializer.Deserialize(stream);
             
             if (!Kak.Exists(filename))
                 Save(filename);
@@ -70,6 +71,8 @@ namespace Talnetec.Core
                         g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
                         g.DrawString ("LOADING", f, System.Drawing.Brushes.Purple , new Point(0,0), new StringFormat());
                         i.Save(Kak.DemoDir + Configuration.get().LoadingImage,System.Drawing.Imaging.ImageFormat.Png);
+                        f.Dispose();
+                        g.Dispose();
                 }
         }
 
