@@ -44,7 +44,7 @@ namespace Talnetec.Core
 				IntPtr dataptr = Marshal.AllocCoTaskMem(data.Length);
             	Marshal.Copy(data, 0, dataptr, data.Length);
             	Fonts.AddMemoryFont(dataptr, data.Length);
-            	Marshal.FreeCoTaskMem(dataptr);
+            	// Fonts reads the font from this memory for as long as it lives, so it is not freed.
 			}
 			Music = new Music();
 			Music.Volume = Configuration.get().Volume;
