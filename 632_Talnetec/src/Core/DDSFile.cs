@@ -139,8 +139,8 @@ public class DDSFile {
 			throw new Error(string.Format("Must have DDSD_LINEARSIZE in `{0}`", filename));
 
 		uint linearSize = ddsurf.dwPitchOrLinearSize;
-		width = (int)ddsurf.dwWidth >> mipmaplevel;
-		height = (int)ddsurf.dwHeight >> mipmaplevel;
+		width = Math.Max(1, (int)ddsurf.dwWidth >> mipmaplevel);
+		height = Math.Max(1, (int)ddsurf.dwHeight >> mipmaplevel);
 		if (!haveNPOT && !Util.isPow2(new Size(width, height)))
 			throw new Error("Error loading non power of two DDS: " + filename + ", `GL_ARB_texture_non_power_of_two` not supported");
 
@@ -181,7 +181,7 @@ public class DDSFile {
 			throw new Error(string.Format("Unsupported FOURCC `{0}` in `{1}`", fourcc, filename));
 		}
 
-		size = width*height*bpp/8;
+		size = minimumsize > 0 ? ((width + 3) / 4) * ((height + 3) / 4) * minimumsize : width*height*bpp/8;
 		size = Math.Max(minimumsize, size);
 		retval = binReader.ReadBytes(size);
 		console.TraceInformation("Loaded MipMap {0}: {2}x{3}x{4} {1} bytes.", mipmaplevel, retval.Length, width, height, bpp);
@@ -195,6 +195,7 @@ public class DDSFile {
 		console.TraceInformation("Loading " + filename);
 
 		binReader = new BinaryReader(new BufferedStream(Kak.Open(filename)));
+		try {
 
 		uint file_type = loadUInt32();
 		if (file_type != 0x20534444) // 'DDS '
@@ -294,6 +295,9 @@ public class DDSFile {
 		console.TraceInformation("{0} bytes left in file {1}.", bytesleft, filename);
 		if (bytesleft > 0)
 			throw new Error("unprocessed bytes left in dds file.");
+		} finally {
+			binReader.Close();
+		}
 	}
 
 	void dumpHeader(DDSURFACEDESC2 ddsurf) {
