@@ -11,6 +11,7 @@ using OpenTK;
 using Talnetec.Effects;
 using System.Text;
 using System.Drawing.Design;
+using System.Security;
 
 namespace Talnetec.Core
 {
@@ -375,7 +376,7 @@ namespace Talnetec.Core
 
             unnamedCounter++;
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat("\t\t<effect name=\"{0}\" start=\"{1}\" stop=\"{2}\" type=\"{3}\">\n", Name, Start.TotalSeconds, Stop.TotalSeconds, str);
+            sb.AppendFormat("\t\t<effect name=\"{0}\" start=\"{1}\" stop=\"{2}\" type=\"{3}\">\n", SecurityElement.Escape(Name), Start.TotalSeconds, Stop.TotalSeconds, str);
 
             PropertyInfo[] fields = t.GetProperties();
 
@@ -406,7 +407,7 @@ namespace Talnetec.Core
                 if (f.PropertyType == typeof(TextureText))
                     continue;
 
-                string value = (value2 == null) ? "" : value2.ToString().Replace("\"", "&quot;"); 
+                string value = (value2 == null) ? "" : SecurityElement.Escape(value2.ToString()); 
                 sb.AppendFormat("\t\t\t<parameter name=\"{0}\" type=\"{1}\" value=\"{2}\" />\n", name, typeString, value);
             }
             sb.AppendLine("\t\t</effect>");
