@@ -15,8 +15,10 @@ namespace Talnetec.Core
 	[Serializable]
 	public sealed class EffectManager
 	{
+		[NonSerialized]
 		private TraceSource _console = Logger.get("effectmanager");
 		private TimeSpan _demoLength = new TimeSpan();
+		[NonSerialized]
 		private Stopwatch _watch = new Stopwatch();
 		private List<Effect> _effects;
 		private Dictionary<string,Type> _effectTypes;
@@ -25,7 +27,9 @@ namespace Talnetec.Core
 		private Dictionary<Effect, TextureFramebuffer> _oldRT = new Dictionary<Effect, TextureFramebuffer>();
 		private List<EffectPage> _pages = new List<EffectPage>();
 		
+		[field: NonSerialized]
 		public event EventHandler EffectlistUpdate;
+		[field: NonSerialized]
 		public event EventHandler DemoLengthChanged;
 		
 		#region properties
@@ -235,7 +239,7 @@ namespace Talnetec.Core
 			{
 				if(type.IsSubclassOf(typeof(Effect))) {
 					_console.TraceInformation("adding type effect: "+ type);
-					_effectTypes.Add(type.Name, type);
+					_effectTypes[type.Name] = type;
 				}
 			}
 		}
@@ -362,9 +366,12 @@ namespace Talnetec.Core
 			//Open our file.
 			Stream writeStream = File.Open(filename, FileMode.Create);
 			
-			BinaryFormatter converter = new BinaryFormatter();
-			converter.Serialize(writeStream, this);
-			writeStream.Close();
+			try {
+				BinaryFormatter converter = new BinaryFormatter();
+				converter.Serialize(writeStream, this);
+			} finally {
+				writeStream.Close();
+			}
 		}
 		
 		public string ToXml() 
