@@ -82,7 +82,8 @@ namespace Talnetec.Core.Engine3d
         public void RotateX(float angle)
         {
             Rotation.X = angle;
-            Direction = (float)Math.Cos(Rotation.X * Math.PI) * Direction - (float)Math.Sin(Rotation.X * Math.PI) * RightVector;
+            Direction = (float)Math.Cos(Rotation.X * Math.PI) * Direction + (float)Math.Sin(Rotation.X * Math.PI) * UpVector;
+            Direction.Normalize();
 
             UpVector = -1 * Vector3.Cross(Direction, RightVector);
         }

@@ -119,7 +119,7 @@ namespace Talnetec.Core.Math3d
 
         public void MoveForward(float Distance)
         {
-            Position -= Direction * Distance;
+            Position += Direction * Distance;
         }
 
         public void StrafeRight(float Distance)
@@ -167,8 +167,6 @@ namespace Talnetec.Core.Math3d
                 Gl.glFogf(Gl.GL_FOG_END, FogFar);
                 Gl.glFogfv(Gl.GL_FOG_COLOR, FogColor);
             }
-            manual = false;
-
             if (manual)
             {
                 DoCamera();
