@@ -384,6 +384,14 @@ void main( void )
                     break;
             }
         }
+
+        public override void FreeGL() {
+            shaderPass0.DeleteProgram();
+            shaderPass1.DeleteProgram();
+            foreach (SceneNode node in Children) {
+                node.FreeGL();
+            }
+        }
     }
 
     public class LightmapMaterial : MaterialBase {
@@ -664,7 +672,7 @@ void main( void )
 			void main( void )
 			{
 				gl_Position = ftransform();
-				Normal = vec4(gl_Normal.xyz, 0.0) + vec4(1.0) / vec4(2.0);
+				Normal = (vec4(gl_Normal.xyz, 0.0) + vec4(1.0)) / vec4(2.0);
 			}
 		";
         private string fragProg = @"
