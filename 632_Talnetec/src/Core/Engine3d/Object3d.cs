@@ -94,7 +94,7 @@ namespace Talnetec.Core.Engine3d
 
 
                     Vector3 vd = v2 - v1;
-                    float vdu = TexChannels[0][face.TexCoord[0, i]].X;
+                    float vdu = TexChannels[0][face.TexCoord[0, (i + 1) % 3]].X - TexChannels[0][face.TexCoord[0, i]].X;
                     if (vdu == 0.0)
                         vdu += 0.00000000001f;
                     Vector3 tangent = (vd / vdu);

@@ -96,7 +96,7 @@ namespace Talnetec.Core.Mesh
 
 
                     Vec3 T = P1 - P;
-                    float A = TexChannels[0][f.TexCoord[0, i]].X;
+                    float A = TexChannels[0][f.TexCoord[0, (i + 1) % 3]].X - TexChannels[0][f.TexCoord[0, i]].X;
                     Vec3 Tn = new Vec3();
                     if (A == 0.0f) A += 0.00000000001f;
                     Tn = T / A;
