@@ -76,6 +76,7 @@ namespace Talnetec.Core.Engine3d
             for (int i = 0; i < numtexcoords; i++)
             {
                 GL.ClientActiveTexture(TextureUnit.Texture0 + i);
+                GL.EnableClientState(ArrayCap.TextureCoordArray);
                 GL.TexCoordPointer(2, TexCoordPointerType.Float, stride, (IntPtr)offset);
                 offset += Vector2.SizeInBytes;
             }
