@@ -17,8 +17,8 @@ namespace Talnetec.Core
 
         public String FullMessage;
 
-        public Error(Exception inner) : base("INNER: ", inner) { printErrors(this); postErrors(this); Debugger.Break(); }
-        public Error(String message) : base(message) { printErrors(this); postErrors(this); Debugger.Break(); }
+        public Error(Exception inner) : base("INNER: ", inner) { printErrors(this); postErrors(this); if (Debugger.IsAttached) Debugger.Break(); }
+        public Error(String message) : base(message) { printErrors(this); postErrors(this); if (Debugger.IsAttached) Debugger.Break(); }
 
         private void postErrors(Exception e)
         {
