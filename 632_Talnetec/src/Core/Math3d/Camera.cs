@@ -32,7 +32,7 @@ namespace Talnetec.Core.Math3d
         private Vec3 shake;
 
         public bool FogEnabled = false;
-        public float[] FogColor = new float[3];
+        public float[] FogColor = new float[4];
 
         // Camera FOV, ClipNear, ClipFar, AspectRatio
         //   tells us how and what perspective to view the
