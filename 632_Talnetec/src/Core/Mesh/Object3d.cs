@@ -201,6 +201,8 @@ namespace Talnetec.Core.Mesh
 			   	Vertices[face.Vertex[2]].glVertex(Normals[face.Normal[2]], 5.0f);
 			   	
 			   	// Tangent Vectors
+			   	if (Tangents != null)
+			   	{
 			   	Gl.glColor4f(0.0f, 1.0f, 0.0f, 0.8f);
 			   	Vertices[face.Vertex[0]].glVertex();
 			   	Vertices[face.Vertex[0]].glVertex(Tangents[face.Normal[0]], 5.0f);
@@ -208,6 +210,7 @@ namespace Talnetec.Core.Mesh
 			   	Vertices[face.Vertex[1]].glVertex(Tangents[face.Normal[1]], 5.0f);
 			   	Vertices[face.Vertex[2]].glVertex();
 			   	Vertices[face.Vertex[2]].glVertex(Tangents[face.Normal[2]], 5.0f);
+			   	}
 			   }
 			   Gl.glEnd();
 			   Gl.glColor4f(1.0f, 1.0f, 1.0f, 1.0f);
