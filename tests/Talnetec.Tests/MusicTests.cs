@@ -102,7 +102,7 @@ namespace Talnetec.Tests
         [Fact]
         public void MidiFileIsReplayedInStepWithMusicPos()
         {
-            // MidiStuff reads a tick as a millisecond. Channel 16 is column 15 of the table.
+            // 500 ticks a quarter note at the default tempo make a tick a millisecond. Channel 16 is column 15 of the table.
             var c = new MidiEventCollection(0, 500);
             c.AddEvent(new ControlChangeEvent(100, 16, MidiController.MainVolume, 10), 0);
             c.AddEvent(new ControlChangeEvent(300, 16, MidiController.MainVolume, 90), 0);

@@ -84,15 +84,16 @@ namespace Talnetec.Core
             }
             // might eat all attention...
             TimeSpan s = Core.Music.Pos;
+            long ticks = msToTicks(s.TotalMilliseconds);
             MidiEventCollection events = _midiFile.Events;
             for (int track = 0; track < events.Tracks; track++)
             {
                 IList<MidiEvent> trackList = events[track];
-                // `AbsoluteTime` is compared directly with the position in milliseconds. Every
+                // `AbsoluteTime` is compared with the position converted to ticks. Every
                 // event before that point fires once, in track order, and then the cursor stops at
                 // the first later event.
                 while (_cursor[track] < trackList.Count 
-                    && trackList[_cursor[track]].AbsoluteTime < s.TotalMilliseconds)
+                    && trackList[_cursor[track]].AbsoluteTime < ticks)
                 {
                     MidiEvent evt = trackList[_cursor[track]];
                     fireEvent(evt);
@@ -100,6 +101,39 @@ namespace Talnetec.Core
                 }
             }
         }
+        private long msToTicks(double ms)
+        {
+            MidiEventCollection events = _midiFile.Events;
+            List<TempoEvent> tempos = new List<TempoEvent>();
+            for (int t = 0; t < events.Tracks; t++)
+            {
+                foreach (MidiEvent e in events[t])
+                {
+                    if (e is TempoEvent)
+                    {
+                        tempos.Add((TempoEvent)e);
+                    }
+                }
+            }
+            tempos.Sort((a, b) => a.AbsoluteTime.CompareTo(b.AbsoluteTime));
+            double ppq = _midiFile.DeltaTicksPerQuarterNote;
+            long tick = 0;
+            double elapsed = 0;
+            double usPerQuarter = 500000;
+            foreach (TempoEvent te in tempos)
+            {
+                double segMs = (te.AbsoluteTime - tick) * usPerQuarter / 1000.0 / ppq;
+                if (elapsed + segMs > ms)
+                {
+                    break;
+                }
+                elapsed += segMs;
+                tick = te.AbsoluteTime;
+                usPerQuarter = te.MicrosecondsPerQuarterNote;
+            }
+            return tick + (long)((ms - elapsed) * 1000.0 * ppq / usPerQuarter);
+        }
+
         private void tickLive()
         {
             lock (_liveQueue)
@@ -156,12 +190,13 @@ namespace Talnetec.Core
                 // at that time, whether the seek goes forward or back.
                 _cursor[track] = 0;
             }
+            long seekTicks = msToTicks(seekTo.TotalMilliseconds);
 
             for (int track = 0; track < events.Tracks; track++)
             {
                 IList<MidiEvent> trackList = events[track];
                 while (_cursor[track] < trackList.Count 
-                    && trackList[_cursor[track]].AbsoluteTime < seekTo.TotalMilliseconds)
+                    && trackList[_cursor[track]].AbsoluteTime < seekTicks)
                 {
                     MidiEvent evt = trackList[_cursor[track]];
                     fireEvent(evt);
