@@ -134,11 +134,11 @@ public sealed class Parser : IWot<float>, ICloneable
 	{
 		get
 		{
-			return float.Parse(Statement);
+			return float.Parse(Statement, System.Globalization.CultureInfo.InvariantCulture);
 		}
 		set
 		{
-			ConvertFromString(value.ToString());
+			ConvertFromString(value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 	}
 
