@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Threading;
@@ -103,6 +104,11 @@ namespace Talnetec.Core {
             if (look=='-') {
                 sign = -1f;
                 readChar();
+                if (!Char.IsNumber(look) && (look!='.')) {
+                    factor();
+                    myIL.Emit(OpCodes.Neg);
+                    return;
+                }
             }
             
 			while ((Char.IsNumber(look)||(look=='.')) && (look!='\0')) {
@@ -110,7 +116,7 @@ namespace Talnetec.Core {
 				readChar();
 			}
 
-			myIL.Emit(OpCodes.Ldc_R4, sign*float.Parse(c));
+			myIL.Emit(OpCodes.Ldc_R4, sign*float.Parse(c, CultureInfo.InvariantCulture));
         }
 
 		private void readNumberInt32() {
@@ -194,8 +200,8 @@ namespace Talnetec.Core {
 					case 'z':	myIL.Emit(OpCodes.Ldc_I4, (int)3);	break; //haal de zvariable op
 				}
 
-				//haal de R8 op van de huidige index op de stack -> Float64
-				myIL.Emit(OpCodes.Ldelem_R8);
+				//haal de R4 op van de huidige index op de stack -> Float32
+				myIL.Emit(OpCodes.Ldelem_R4);
 				
 				match(look);
                 
@@ -209,7 +215,7 @@ namespace Talnetec.Core {
                 
 			}else if (look=='\0') { //einde string
 
-				return;
+				throw(new Error("parse error : unexpected end of string"));
 				
 			}else{ //nummeral
 				readNumber();
@@ -254,6 +260,8 @@ namespace Talnetec.Core {
 			stringIndex = 0;
 			readChar();
 			expression();
+			if (look!='\0')
+				throw(new Error("parse error : unexpected character "+look));
 		}
 
 		/// <summary>
@@ -271,7 +279,7 @@ namespace Talnetec.Core {
 			ModuleBuilder myModBuilder = myAsmBuilder.DefineDynamicModule("DynamicParserAssembly");
             TypeBuilder testTypeBuilder = myModBuilder.DefineType("DynamicParserAssembly", TypeAttributes.Public);
 
-            field_vars = testTypeBuilder.DefineField("variables", typeof(Hashtable), FieldAttributes.Private);
+            field_vars = testTypeBuilder.DefineField("variables", typeof(float[]), FieldAttributes.Private);
 			field_sample = testTypeBuilder.DefineField("sample", typeof(Hashtable), FieldAttributes.Public);
 			field_FftBar = testTypeBuilder.DefineField("fftbar", typeof(Hashtable), FieldAttributes.Public);
 
@@ -292,7 +300,7 @@ namespace Talnetec.Core {
 			il_setVar.Emit(OpCodes.Ldfld, field_vars);
 			il_setVar.Emit(OpCodes.Ldarg_1);
 			il_setVar.Emit(OpCodes.Ldarg_2);
-			il_setVar.Emit(OpCodes.Stelem_R8);
+			il_setVar.Emit(OpCodes.Stelem_R4);
 			il_setVar.Emit(OpCodes.Ret);
 				#endregion
 
