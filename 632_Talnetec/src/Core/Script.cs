@@ -38,8 +38,9 @@ namespace Talnetec.Core
 			var settings = new XmlReaderSettings();
 			settings.XmlResolver = resolver;
 			settings.DtdProcessing = DtdProcessing.Ignore;
-			var r = XmlReader.Create(Kak.Open(filename), settings);
-			doc.Load(r);
+			using (var stream = Kak.Open(filename))
+			using (var r = XmlReader.Create(stream, settings))
+				doc.Load(r);
 			string page = Path.GetFileNameWithoutExtension(filename);
 			load(doc.SelectNodes("//script/*"), page);
 		}
@@ -52,6 +53,7 @@ namespace Talnetec.Core
 				switch (node.Name) {
 					case "shaders":
 						foreach (XmlNode n in node.ChildNodes) {
+							if (n.NodeType != XmlNodeType.Element) continue;
 							Shader s = ShaderManager.LoadShaderByString(n.Attributes.GetNamedItem("name").InnerText,
 								n.Attributes.GetNamedItem("vertex").InnerText, n.Attributes.GetNamedItem("fragment").InnerText);
 							s.Build();
