@@ -277,13 +277,14 @@ namespace Talnetec.Core
         private static string[] readFile(string filename) {
             ArrayList data = new ArrayList();
 
-            TextReader tr = new StreamReader(Kak.Open(filename));
+            using (TextReader tr = new StreamReader(Kak.Open(filename))) {
             string line;
             while ((line = tr.ReadLine()) != null) {
                 line = Regex.Replace(line, "//.*$", "");
-                line += "\0";
+                line += "\n";
 
                 data.Add(line);
+            }
             }
 
             return (string[])data.ToArray(typeof(string));
