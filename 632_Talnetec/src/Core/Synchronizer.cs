@@ -30,7 +30,7 @@ namespace Talnetec.Core {
 
 				foreach (XmlNode childNode in node.ChildNodes) {
 					float v = 1;
-					float t = Convert.ToSingle(childNode.Attributes.GetNamedItem("time").InnerText);
+					float t = Convert.ToSingle(childNode.Attributes.GetNamedItem("time").InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					string label = childNode.Attributes.GetNamedItem("label").InnerText;
 					Channel.Keyframe k = new Channel.Keyframe(t, v);
 					TimeMatrix[index].SetKeyframe(k);
