@@ -111,7 +111,7 @@ namespace Talnetec.Core
 		public static void SelectNext()
 		{
 			if (selectedIndex + 1 > Count()) {
-				selectedIndex = 0;
+				selectedIndex = 1;
 			} else {
 				selectedIndex += 1;	
 			}
@@ -120,7 +120,7 @@ namespace Talnetec.Core
 
 		public static void SelectPrev()
 		{
-			if (selectedIndex - 1 < 0) {
+			if (selectedIndex - 1 < 1) {
 				selectedIndex = Count();
 			} else {
 				selectedIndex -= 1;	
