@@ -44,20 +44,26 @@ namespace Talnetec.Core
 
 		private void makeTextBitmap(string text)
 		{
-			Graphics g = Graphics.FromImage(new Bitmap(1, 1));
+			Bitmap measureBmp = new Bitmap(1, 1);
+			Graphics g = Graphics.FromImage(measureBmp);
 			StringFormat f = new StringFormat();
 			
 			Size s = g.MeasureString(text, font).ToSize();
+			g.Dispose();
+			measureBmp.Dispose();
 
 			s.Width = Math.Min(16384,s.Width + (4 - (s.Width % 4)));
 			s.Height = Math.Min(16384, s.Height + (4 - (s.Height % 4)));
 
+			if (bitmap != null) bitmap.Dispose();
 			bitmap = new Bitmap(s.Width, s.Height);
 			g = Graphics.FromImage(bitmap);
 			g.Clear(Color.Transparent);
 
 			g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
 			g.DrawString(text, font, Brushes.White, new Point(0, 0), f);
+			g.Dispose();
+			f.Dispose();
 			bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);
 
 			if (!haveNPOT)
