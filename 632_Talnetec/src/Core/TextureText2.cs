@@ -52,8 +52,10 @@ namespace Talnetec.Core
                 {
                     Texture.console.TraceInformation("Resizing TextureText2 " + text + ": " + bitmap.Width + "x" + bitmap.Height + " to " + potSize.Width + "x" + potSize.Height);
                     Bitmap resized = new Bitmap(bitmap, potSize);
+                    g.Dispose();
                     bitmap.Dispose();
                     bitmap = resized;
+                    g = Graphics.FromImage(bitmap);
                 }
             }
         }
