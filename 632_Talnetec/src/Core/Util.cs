@@ -189,7 +189,7 @@ namespace Talnetec.Core
 		
 		public static bool Overlap(float s, float e, float s1, float e1)
 		{
-			return (s > s1 && s < e1) || (s < s1 && s1 < e);
+			return (s >= s1 && s < e1) || (s < s1 && s1 < e);
 		}
 		
 		public static int MakePow2(int v)
