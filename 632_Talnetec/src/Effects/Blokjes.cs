@@ -136,7 +136,7 @@ namespace Talnetec.Effects
 			float h=1.0f/rows;
 			
 			int facet=0;
-			 for (float y=-0.5f; y<0.5; y+=h) {
+			 for (float y=-0.5f; y<0.5 && facet<MAX_FACETTEN; y+=h) {
 				 
 				 m_center_x.SetVar(1,y);
 				 m_center_y.SetVar(1,y);
@@ -144,7 +144,7 @@ namespace Talnetec.Effects
 				 m_spacing.SetVar(1,y);				 
 				 m_angle.SetVar(1,y);
 				 
-				for (float x=-0.5f; x<0.5; x+=w) {
+				for (float x=-0.5f; x<0.5 && facet<MAX_FACETTEN; x+=w) {
 					m_center_x.SetVar(2,x);
 					m_center_y.SetVar(2,x);
 					m_center_z.SetVar(2,x);
@@ -208,7 +208,7 @@ namespace Talnetec.Effects
 			GL.Color4(1.0,1.0,1.0,1.0);
 
 		
-			int cnt=(int)(cols*rows);
+			int cnt=Math.Min((int)(cols*rows), MAX_FACETTEN);
 
 			GL.BindBuffer(BufferTarget.ArrayBuffer, vertexBuffer);
 			GL.VertexPointer(2, VertexPointerType.Float,strideInBytes, 0);
