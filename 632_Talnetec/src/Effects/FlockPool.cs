@@ -104,7 +104,7 @@ namespace Talnetec.Effects
             }
 
             DirectionVector =
-                seperation * -1.0f * pool.CohesionFactor +
+                seperation * -1.0f * pool.SeperationFactor +
                 alignment * pool.AlignmentFactor +
                 cohesion * pool.CohesionFactor;
         }
