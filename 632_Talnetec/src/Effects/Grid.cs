@@ -114,6 +114,9 @@ namespace Talnetec.Effects
             u.SetVar(0, Timer);
             v.SetVar(0, Timer);
             alpha.SetVar(0, Timer);
+            red.SetVar(0, Timer);
+            green.SetVar(0, Timer);
+            blue.SetVar(0, Timer);
             int vertex_count = 0;
 
             for (float y = 0; y < 1.0f; y += (1.0f / H))
