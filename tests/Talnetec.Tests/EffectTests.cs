@@ -99,6 +99,19 @@ namespace Talnetec.Tests
         }
 
         [Fact]
+        public void HsvWithItsDefaultsKeepsTheIntensityOfItsImage()
+        {
+            Gl.Run(() =>
+            {
+                Load("hsv", "<effect name='h' type='Hsv' start='0' stop='10'><rendertarget texture='hsv.frame'/><parameter name='Image' type='texture' value='hsv.tex'/></effect>");
+                Core.Core.EffectManager.Draw(TimeSpan.FromSeconds(1));
+                byte[] frame = Gl.Pixels(Manager<Texture>.Get("hsv.frame"));
+                // The navy squares (0, 0, 128) keep their sum of 128; at full intensity every pixel has a channel at 255.
+                Assert.Contains(Enumerable.Range(0, frame.Length / 4), i => frame[4 * i] + frame[4 * i + 1] + frame[4 * i + 2] < 200);
+            });
+        }
+
+        [Fact]
         public void GridDrawsTheSameAfterBlurMapAsAlone()
         {
             Gl.Run(() =>

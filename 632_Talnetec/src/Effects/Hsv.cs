@@ -8,9 +8,9 @@ namespace Talnetec.Effects
     {
         private Parser m_HueBias = new Parser("1");
         private Parser m_SaturationScale = new Parser("1");
-        private Parser m_SaturationBias = new Parser("1");
+        private Parser m_SaturationBias = new Parser("0");
         private Parser m_IntensityScale = new Parser("1");
-        private Parser m_IntensityBias = new Parser("1");
+        private Parser m_IntensityBias = new Parser("0");
         private Parser m_HueScale = new Parser("1");
         private Texture m_Image;
         
@@ -34,7 +34,7 @@ namespace Talnetec.Effects
         }
 
         [Parameter]
-        [DefaultValue(typeof(Parser), "1")]
+        [DefaultValue(typeof(Parser), "0")]
 
         public Parser SaturationBias
         {
@@ -52,7 +52,7 @@ namespace Talnetec.Effects
         }
 
         [Parameter]
-        [DefaultValue(typeof(Parser), "1")]
+        [DefaultValue(typeof(Parser), "0")]
 
         public Parser IntensityBias
         {
