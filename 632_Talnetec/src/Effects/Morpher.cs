@@ -57,7 +57,7 @@ namespace Talnetec.Effects
 
         public void LoadFile(string filename)
         {
-            using (FileStream fs = new FileStream(filename, FileMode.Open))
+            using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
             {
                 try
                 {
