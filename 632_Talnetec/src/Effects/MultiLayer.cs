@@ -173,7 +173,7 @@ namespace Talnetec.Effects
             GL.Enable(EnableCap.Texture2D);
             GL.Begin(BeginMode.Quads);
 
-            for (float pos = 0; pos < 1; pos += stepSize)
+            for (float pos = 0; stepSize > 0 && pos < 1; pos += stepSize)
             {
                 u.SetVar(1, pos);
                 v.SetVar(1, pos);
