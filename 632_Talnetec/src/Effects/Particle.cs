@@ -17,11 +17,12 @@ namespace Talnetec.Effects
 			uniform sampler2D tex; 
 			uniform sampler2D gradient;
 			uniform float time; // 0 .. 0.99
+			uniform float visibility;
 
 			void main(void)
 			{
 				vec4 color = texture2D( gradient, vec2(max(0.99-time,0.0), 0.0));
-				gl_FragColor = texture2D( tex, gl_TexCoord[0].xy ) * color;
+				gl_FragColor = texture2D( tex, gl_TexCoord[0].xy ) * color * vec4(1.0, 1.0, 1.0, visibility);
 			}
 		";
 
@@ -501,11 +502,11 @@ namespace Talnetec.Effects
 
             pp.Direction = new Vector3(x, y, z);
             pp.Direction.Normalize();
-            float v = (float)(-0.5 + 0.5 * rnd.NextDouble()) * velocityVar + velocity;
+            float v = (float)(-0.5 + rnd.NextDouble()) * velocityVar + velocity;
             pp.Direction = Vector3.Multiply(pp.Direction, v);
             pp.Born = DateTime.Now;
-            pp.Death = DateTime.Now + TimeSpan.FromMilliseconds(Life);
-            pp.Size = size;
+            pp.Death = DateTime.Now + TimeSpan.FromMilliseconds(Math.Max(1, Life + (rnd.NextDouble() - 0.5) * lifeVar));
+            pp.Size = size + (float)(rnd.NextDouble() - 0.5) * sizeVar;
             return pp;
         }
 
@@ -546,6 +547,7 @@ namespace Talnetec.Effects
             shader.SetUniform("tex", 0);
             m_gradient.Bind(1);
             shader.SetUniform("gradient", 1);
+            shader.SetUniform("visibility", vis);
                        
             foreach (var p in partlist)
             {
