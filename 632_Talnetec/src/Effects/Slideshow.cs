@@ -202,7 +202,7 @@ namespace Talnetec.Effects
 			case "blend":
 				setBlend();
 				getTexture(System.Math.Floor((img + 1) % num) + 1).Bind();
-				GL.Color4(1d, 1d, 1d, 1d - (img - System.Math.Floor(img)));
+				GL.Color4(1d, 1d, 1d, img - System.Math.Floor(img));
 				drawSquare();
 				break;
 			default: throw new Error("you can not do : " + transition + " as a transition");
