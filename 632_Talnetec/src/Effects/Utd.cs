@@ -86,7 +86,7 @@ namespace Talnetec.Effects
 			}
 			set
 			{
-				scene3d.ShowAxis = value;
+				if (scene3d != null) scene3d.ShowAxis = value;
 			}
 		}
 		
@@ -100,7 +100,7 @@ namespace Talnetec.Effects
 			}
 			set
 			{
-				scene3d.ShowNormals = value;
+				if (scene3d != null) scene3d.ShowNormals = value;
 			}
 		}
 		
@@ -114,7 +114,7 @@ namespace Talnetec.Effects
 			}
 			set
 			{
-				scene3d.ShowLights = value;
+				if (scene3d != null) scene3d.ShowLights = value;
 			}
 		}
 		
@@ -128,7 +128,7 @@ namespace Talnetec.Effects
 			}
 			set
 			{
-				scene3d.ShowGrid = value;
+				if (scene3d != null) scene3d.ShowGrid = value;
 			}
 		}
 		#endregion
@@ -168,7 +168,7 @@ namespace Talnetec.Effects
 		
 		public enum AlphaMode { Blend, Test }
 		
-		[Parameter, DefaultValue(true), Category("Alpha")]
+		[Parameter, DefaultValue(AlphaMode.Blend), Category("Alpha")]
 		public AlphaMode AlphaTest
 		{
 			get { return alphatest; }
@@ -176,7 +176,7 @@ namespace Talnetec.Effects
 		}
 		private AlphaMode alphatest = AlphaMode.Blend;
 		
-		[Parameter, DefaultValue(true), Category("Alpha")]
+		[Parameter, DefaultValue(AlphaFunction.Less), Category("Alpha")]
 		public AlphaFunction AlphaFunc
 		{
 			get { return alphafunc; }
@@ -452,16 +452,6 @@ namespace Talnetec.Effects
 			float curframe = Math.Abs((CurrentFrame.Get(Timer)) * repeat % 1f);
 
 			// set variation (global/automated or node specific)
-			scene3d.VarPosX.SetVar(0, curframe);
-			scene3d.VarPosY.SetVar(0, curframe);
-			scene3d.VarPosZ.SetVar(0, curframe);
-			scene3d.VarRotX.SetVar(0, curframe);
-			scene3d.VarRotY.SetVar(0, curframe);
-			scene3d.VarRotZ.SetVar(0, curframe);
-			scene3d.VarScaleX.SetVar(0, curframe);
-			scene3d.VarScaleY.SetVar(0, curframe);
-			scene3d.VarScaleZ.SetVar(0, curframe);
-
 			scene3d.VarPosX = positionX;
 			scene3d.VarPosY = positionY;
 			scene3d.VarPosZ = positionZ;
@@ -471,6 +461,16 @@ namespace Talnetec.Effects
 			scene3d.VarScaleX = scaleX;
 			scene3d.VarScaleY = scaleY;
 			scene3d.VarScaleZ = scaleZ;
+
+			scene3d.VarPosX.SetVar(0, curframe);
+			scene3d.VarPosY.SetVar(0, curframe);
+			scene3d.VarPosZ.SetVar(0, curframe);
+			scene3d.VarRotX.SetVar(0, curframe);
+			scene3d.VarRotY.SetVar(0, curframe);
+			scene3d.VarRotZ.SetVar(0, curframe);
+			scene3d.VarScaleX.SetVar(0, curframe);
+			scene3d.VarScaleY.SetVar(0, curframe);
+			scene3d.VarScaleZ.SetVar(0, curframe);
 			
 			// current camera
 			string[] cameraList = m_camera.Split(';');
