@@ -39,6 +39,7 @@ namespace Talnetec.Video.Widgets {
 
 			SizeF totalSize = new SizeF( Size.X, Size.Y );
 			size = gfx.MeasureString( cursorText, font, totalSize, format );
+			format.Dispose();
 
 			//No text. Humour me
 			if( cursorPos == 0 ) {
