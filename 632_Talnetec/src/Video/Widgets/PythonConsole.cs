@@ -140,7 +140,7 @@ namespace Talnetec.Video.Widgets {
                         vars = PyEngine.EvaluateAs<IEnumerable<string>>( code );
                         completionList.AddRange( vars );
                     }
-                } catch( PythonNameErrorException ) {
+                } catch( Exception ) {
                     //no matches. cool!
                 }
             }
@@ -200,11 +200,7 @@ namespace Talnetec.Video.Widgets {
             }
 
             public void MoveToEnd() {
-                if( Count != 0 ) {
-                    current = Count - 1;
-                } else {
-                    current = 0;
-                }
+                current = 0;
             }
         }
     }
