@@ -74,7 +74,7 @@ namespace Talnetec.Video.Widgets {
         }
 
         //Size the texture to the next power of two that covers the widget, kept between 32 and 1024.
-        //The texture is only recreated when that size changes.
+        //The texture is created when there is none and recreated when that size changes.
         private void reInitTexture() {
             Vec2 newSize = new Vec2( (int)Math.Pow( 2.0, Math.Ceiling( Math.Log( Size.X, 2 ) ) ), (int)Math.Pow( 2.0, Math.Ceiling( Math.Log( Size.Y, 2 ) ) ) );
             if( newSize.X < 32 ) newSize.X = 32;
@@ -82,10 +82,12 @@ namespace Talnetec.Video.Widgets {
             if( newSize.X > 1024 ) newSize.X = 1024;
             if( newSize.Y > 1024 ) newSize.Y = 1024;
 
-            if( textSizeX != (int)newSize.X || textSizeY != (int)newSize.Y ) {
+            if( bm == null || textSizeX != (int)newSize.X || textSizeY != (int)newSize.Y ) {
                 if( TextureMap != null ) TextureMap.Destroy();
                 textSizeX = (int)newSize.X;
                 textSizeY = (int)newSize.Y;
+                if( gfx != null ) gfx.Dispose();
+                if( bm != null ) bm.Dispose();
                 bm = new Bitmap( textSizeX, textSizeY );
                 gfx = Graphics.FromImage( bm );
                 TextureMap = TextureManager.NewUntitled( textSizeX, textSizeY, false );
@@ -138,6 +140,7 @@ namespace Talnetec.Video.Widgets {
             }
 
             gfx.DrawString( text, font, brush, rect, format );
+            brush.Dispose();
 
             Rectangle r = new Rectangle( 0, 0, textSizeX, textSizeY );
             BitmapData data = bm.LockBits( r, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb );
