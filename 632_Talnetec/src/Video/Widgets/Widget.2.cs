@@ -277,7 +277,7 @@ namespace Talnetec.Video.Widgets
             set 
             {
                 if (frame != null) {
-                    RemoveChild(frame);
+                    base.RemoveChild(frame);
                 }
                 frame = value;
                 base.AddChild(value);
