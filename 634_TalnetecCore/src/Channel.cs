@@ -43,7 +43,7 @@ namespace Talnetec.Core {
 
         public float LastKeyframeTime
         {
-            get { return getKeyByIndex(keyframes.Count).Time; }
+            get { return keyframes.Count == 0 ? 0 : getKeyByIndex(keyframes.Count).Time; }
         }
 
         // get the largest time less than or equal to x
