@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Xml;
+using System.Globalization;
 
 namespace Talnetec.Core {
 	public static class Configuration {
@@ -70,6 +71,7 @@ namespace Talnetec.Core {
 				FullScreen =  Convert.ToBoolean( nodeVideo.Attributes["fullscreen"].Value );
 			
 			foreach (XmlNode node in nodeVideo.ChildNodes ) {
+				if (node.NodeType != XmlNodeType.Element) continue;
 				switch (node.Name) {
 					case "title" : Title = node.InnerText; break;
 					case "width" : Width = Convert.ToInt32( node.InnerText ); break;
@@ -80,6 +82,9 @@ namespace Talnetec.Core {
 					default: throw new Error("unknown element in video section : " + node.Name + " = " + node.InnerText);
 				}
 			}
+			
+			DataDir = xmlDoc.SelectSingleNode("//configuration/datadir").Attributes["default"].Value;
+			TextureManager.DirectoryPrefix = DataDir;
 			
 			foreach(XmlNode node in xmlDoc.SelectNodes("//configuration/textures/load"))
 			{
@@ -94,9 +99,6 @@ namespace Talnetec.Core {
 				}				
 			}
 			
-			DataDir = xmlDoc.SelectSingleNode("//configuration/datadir").Attributes["default"].Value;
-			TextureManager.DirectoryPrefix = DataDir;
-
 			Launcher = xmlDoc.SelectSingleNode("//configuration/launcher").Attributes["file"].Value;
 			
 			XmlNode nodeIndicator;
@@ -104,10 +106,10 @@ namespace Talnetec.Core {
 			nodeIndicator = xmlDoc.SelectSingleNode("//configuration/indicator/pos");
 			if( nodeIndicator != null)
 			{
-				IndicatorLeft = 	Convert.ToSingle(nodeIndicator.Attributes["left"].Value);
-				IndicatorRight = 	Convert.ToSingle(nodeIndicator.Attributes["right"].Value);
-				IndicatorTop	 =  Convert.ToSingle(nodeIndicator.Attributes["top"].Value);
-				IndicatorBottom	 =  Convert.ToSingle(nodeIndicator.Attributes["bottom"].Value);
+				IndicatorLeft = 	Convert.ToSingle(nodeIndicator.Attributes["left"].Value, CultureInfo.InvariantCulture);
+				IndicatorRight = 	Convert.ToSingle(nodeIndicator.Attributes["right"].Value, CultureInfo.InvariantCulture);
+				IndicatorTop	 =  Convert.ToSingle(nodeIndicator.Attributes["top"].Value, CultureInfo.InvariantCulture);
+				IndicatorBottom	 =  Convert.ToSingle(nodeIndicator.Attributes["bottom"].Value, CultureInfo.InvariantCulture);
 			}
 			
 			nodeIndicator = xmlDoc.SelectSingleNode("//configuration/indicator/color");
