@@ -8,7 +8,7 @@ namespace Talnetec.Core
 		private string[] voorvoegsel;
 		private string[] ding;
 		
-		public Error(string message) {
+		public Error(string message) : base(message) {
 			
 			voorvoegsel = new string[] {"vieze", "vuile", "ranzige", "kanker", "tiefus", "gore"};
 			ding = new string[] {"homo", "turk", "marokaan", "belg", "duitser"};
