@@ -26,7 +26,7 @@ namespace Talnetec.Core.Log{
 					System.Console.ForegroundColor = ConsoleColor.Red;
 					System.Console.WriteLine("ERROR:" + body );
 					System.Console.ResetColor();
-					throw new Error(body);
+					break;
 				
 				default:
 					throw new Error("severity type not supported:" + severity);
