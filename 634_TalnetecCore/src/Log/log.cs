@@ -26,11 +26,12 @@ namespace Talnetec.Core.Log
 		public static event WroteEventHandler GeneralWroteEvent;
 		public delegate void WroteEventHandler(object sender, WroteEventArgs e);
 		public Logger(string name) {
+			GeneralWroteEvent -= new WroteEventHandler(dummy);
 			GeneralWroteEvent += new WroteEventHandler(dummy);
 			Name = name;
 		}
 		
-		void dummy(object sender, WroteEventArgs e) {}
+		static void dummy(object sender, WroteEventArgs e) {}
 		
 	    protected string processName
 	    {
