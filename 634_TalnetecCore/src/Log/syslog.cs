@@ -72,7 +72,7 @@ namespace Talnetec.Core.Log
 			string format_default = "<{0}>{1} {2} {3}[{4}]: {5}";
 			
 			string msg;
-			msg = string.Format(format_default, pri.ToString(), time.ToString("MMM dd HH:mm:ss"), machine, processName, pid, body);
+			msg = string.Format(format_default, pri.ToString(), time.ToString("MMM dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), machine, processName, pid, body);
 			
 			byte[] msgb = ascii.GetBytes(msg);
 			
