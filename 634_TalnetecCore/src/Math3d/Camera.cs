@@ -81,7 +81,7 @@ namespace Talnetec.Core.Math3d {
     }
 
     public void MoveForward(float Distance) {
-      Position -= Direction * Distance;
+      Position += Direction * Distance;
     }
 
     public void StrafeRight(float Distance) {
@@ -112,7 +112,6 @@ namespace Talnetec.Core.Math3d {
         GL.Fog(FogParameter.FogStart, FogNear);
         GL.Fog(FogParameter.FogEnd, FogFar);
       }
-      manual = false;
       if(manual) {
         DoCamera();
       } else {
