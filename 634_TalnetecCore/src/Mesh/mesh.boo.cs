@@ -90,7 +90,7 @@ public class Object3d: SceneNode
                 Vec3 v3 = Vertices[face.Vertex[(index+2)%3]];
 
                 Vec3 dUV = (v2-v1);
-                float dU = TexChannels[0][face.TexCoord[0,index]].X;
+                float dU = TexChannels[0][face.TexCoord[0,(index+1)%3]].X - TexChannels[0][face.TexCoord[0,index]].X;
                 Vec3 T = new Vec3();
                 if(dU == 0)
                     dU += 1e-11f;
@@ -201,6 +201,8 @@ public class Object3d: SceneNode
                 Vertices[face.Vertex[2]].glVertex();
                 (Vertices[face.Vertex[2]]).glVertex((Normals[face.Normal[2]]), 5f);  
                    
+                if(Tangents != null)
+                {
                 GL.Color4(0.0f, 1.0f, 0.0f, 0.8f);
                 Vertices[face.Vertex[0]].glVertex();
                 Vertices[face.Vertex[0]].glVertex((Tangents[face.Normal[0]]), 5f);
@@ -208,6 +210,7 @@ public class Object3d: SceneNode
                 Vertices[face.Vertex[1]].glVertex((Tangents[face.Normal[1]]), 5f);
                 Vertices[face.Vertex[2]].glVertex();
                 Vertices[face.Vertex[2]].glVertex((Tangents[face.Normal[2]]), 5f);  
+                }
                 
 			}
 			GL.End();
