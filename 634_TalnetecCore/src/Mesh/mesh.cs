@@ -79,7 +79,7 @@ public class Mesh : IDeserializationCallback
 		CalculateFaceNormals();
 		this.Normals = new List<Vec3>();
 		
-		int vertIndex = 0;
+		int vertIndex = -1;
 		foreach(Vec3 vert in Vertices)
 		{
 			vertIndex++;
