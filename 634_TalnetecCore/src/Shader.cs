@@ -104,16 +104,17 @@ namespace Talnetec.Core
             while (null != (line = reader.ReadLine()))
             {
                 line = Regex.Replace(line, "//.*$", "");
-                line += "\0";
+                line += "\n";
                 buf.Add(line);
             }
+            reader.Close();
             return (string[])buf.ToArray(typeof(string));
         }
 
         public void SetVertexByStringArray(string[] data)
         {
             handle_vert = GL.CreateShader(ShaderType.VertexShader);
-            GL.ShaderSource(handle_vert, string.Concat(data));
+            GL.ShaderSource(handle_vert, string.Join("\n", data));
             GL.CompileShader(handle_vert);
 
             string text;
@@ -144,7 +145,7 @@ namespace Talnetec.Core
         public void SetFragmentByStringArray(string[] data)
         {
             handle_frag = GL.CreateShader(ShaderType.FragmentShader);
-            GL.ShaderSource(handle_frag, string.Concat(data));
+            GL.ShaderSource(handle_frag, string.Join("\n", data));
             GL.CompileShader(handle_frag);
 
             string text;
@@ -175,7 +176,7 @@ namespace Talnetec.Core
         {
             if (p != -1)
             {
-                GL.DeleteShader(p);
+                GL.DeleteProgram(p);
                 p = -1;
             }
             if (handle_vert != -1)
