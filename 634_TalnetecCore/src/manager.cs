@@ -122,7 +122,10 @@ namespace Talnetec.Core
 			while(workerRunning)
 			{
 				Monitor.Enter(queue);
-				Monitor.Wait(queue);
+				while(workerRunning && queue.Count == 0)
+				{
+					Monitor.Wait(queue);
+				}
 
 				lock(data)
 				{
