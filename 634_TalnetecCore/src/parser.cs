@@ -110,9 +110,11 @@ System.Console.WriteLine(""loading boo stuff"")";
 
 		CompilerContext ctx = c.Run();
 
-		if (ctx.GeneratedAssembly == null)
+		if (ctx.GeneratedAssembly == null) {
 			foreach (CompilerError err in ctx.Errors)
 				Console.WriteLine(err);
+			throw new Exception("Could not compile statement: [" + value + "]");
+		}
 	}
 		
 	private string md5(string input) {
