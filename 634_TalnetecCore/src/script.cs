@@ -50,6 +50,7 @@ namespace Talnetec.Core
 						break;
 					case "shaders":
 						foreach (XmlNode childNode in node.ChildNodes) {
+							if (childNode.NodeType != XmlNodeType.Element) continue;
 							Shader shader = new Shader( childNode.Attributes.GetNamedItem("name").InnerText );
 							shader.SetVertex( childNode.Attributes.GetNamedItem("vertex").InnerText );
 							shader.SetFragment( childNode.Attributes.GetNamedItem("fragment").InnerText );
@@ -78,6 +79,7 @@ namespace Talnetec.Core
 				    	break;
 				    case "textures":
 				    foreach (XmlNode childNode in node.ChildNodes){
+						if (childNode.NodeType != XmlNodeType.Element) continue;
 						this.LoadTexture(childNode);
 				    }
 				    break;
@@ -140,9 +142,12 @@ namespace Talnetec.Core
 			{
 				Type type = context.GeneratedAssembly.GetType("ScriptModule");
 	
-				MethodInfo info = type.GetMethod("stringManip");
-				string args = (string) info.Invoke(null, new string[]{"Tag"});
-				Console.WriteLine(args);
+				MethodInfo info = type != null ? type.GetMethod("stringManip") : null;
+				if (info != null)
+				{
+					string args = (string) info.Invoke(null, new string[]{"Tag"});
+					Console.WriteLine(args);
+				}
 	
 				return type;
 			}
@@ -162,7 +167,9 @@ namespace Talnetec.Core
 	    public Effect LoadEffect(XmlNode nodeList)
 	    {
 			Effect effect = effectManager.CreateEffect(nodeList.Attributes.GetNamedItem("type").InnerText);
-			Debug.Assert(effect != null, "plugin \"" + nodeList.InnerText + "\" not found");
+			Debug.Assert(effect != null, "plugin \"" + nodeList.Attributes.GetNamedItem("type").InnerText + "\" not found");
+			if (effect == null)
+				throw new Error("plugin \"" + nodeList.Attributes.GetNamedItem("type").InnerText + "\" not found");
 
 			effect.Name = nodeList.Attributes.GetNamedItem("name").InnerText;
 			
@@ -211,8 +218,8 @@ namespace Talnetec.Core
 				switch(rootNode.Attributes.GetNamedItem("clamp").InnerText)
 				{
 					case "edge":
-		                newtexture.ClampS = TextureWrapMode.Clamp;
-		                newtexture.ClampT = TextureWrapMode.Clamp;
+		                newtexture.ClampS = TextureWrapMode.ClampToEdge;
+		                newtexture.ClampT = TextureWrapMode.ClampToEdge;
 	                break;
 	                    
 					case "repeat":
