@@ -39,7 +39,7 @@ namespace Talnetec.Core
         public void Destroy()
         {       
             if(!id.HasValue || !GL.IsTexture(Id) )
-				throw new Error("id " + Id + " is not a texture");
+				throw new Error("id " + id + " is not a texture");
 				
             if(bindCount < 50)
                 console.WriteLine(key + " bound " + bindCount + " times.");
@@ -48,6 +48,18 @@ namespace Talnetec.Core
 				 
             GL.DeleteTextures(1, ref textureId);
             this.id = null;
+            #if WINDOWS
+            if(target)
+            {
+                GL.Ext.DeleteFramebuffers(1, ref fb);
+                GL.Ext.DeleteRenderbuffers(1, ref depth_rb);
+            }
+            #endif
+            if(bitmap != null)
+            {
+                bitmap.Dispose();
+                bitmap = null;
+            }
         }
         
         public void Dispose()
@@ -94,7 +106,6 @@ namespace Talnetec.Core
         public uint Id
         {
             get {
-                bindCount++;
                 return id.Value;
             }
         }
@@ -244,7 +255,9 @@ namespace Talnetec.Core
             if(size != bitmap.Size )
             {
                 console.WriteLine("size error for " + Filename + " is " + bitmap.Width + "x" + bitmap.Height + " want " + size.Width + "x" + size.Height);
-                bitmap = new Bitmap(bitmap, size);
+                Bitmap resized = new Bitmap(bitmap, size);
+                bitmap.Dispose();
+                bitmap = resized;
             }
             Width = size.Width;
             Height = size.Height;
