@@ -86,15 +86,17 @@ namespace Talnetec.Effects
         {
             m_rotation.SetVar(0, (float)timer);
             m_alpha.SetVar(0, (float)timer);
-            GL.Ortho(1.0, -1.0, 1.0,  -1.0, 100.0, -100.0);
+            m_zoom.SetVar(0, (float)timer);
             GL.PushMatrix();
             GL.LoadIdentity();
+            GL.Ortho(1.0, -1.0, 1.0,  -1.0, 100.0, -100.0);
             m_texture.Bind(0);
             GL.Enable(EnableCap.Texture2D); //enable 2d texturing
             GL.Enable(EnableCap.Blend); //enable alpha blending
             GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha); //set our blending function
 
             float rotation = m_rotation.Calculate();
+            float zoom = m_zoom.Calculate();
 
             GL.Begin(BeginMode.Triangles);
 
@@ -113,8 +115,8 @@ namespace Talnetec.Effects
             float xs = 1;
             for (float rad = 0; rad < Math.PI * 2; rad += ein)
             {
-                float midx = (float)Math.Cos(rotation);
-                float midy = (float)Math.Sin(rotation);
+                float midx = (float)Math.Cos(rotation) * zoom;
+                float midy = (float)Math.Sin(rotation) * zoom;
                 GL.TexCoord2(midx, midy);
                 GL.Vertex2(0, 0);
                 GL.TexCoord2(Math.Cos(-ein * xs + rotation) + midx, Math.Sin(-ein * xs + rotation) + midy);
