@@ -94,6 +94,7 @@ namespace Talnetec.Audio.Input.Ogg
                 if (bytesLeft == 0)
                 {
                     endOfStream = true;
+                    return 0;
                 }
                 readBufferPos = 0;
             }
