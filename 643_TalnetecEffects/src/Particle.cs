@@ -114,6 +114,8 @@ namespace Talnetec.Effects
 
             public float Size;
 
+            public float Alpha = 1f;
+
             public float Age
             {
                 get
@@ -130,7 +132,7 @@ namespace Talnetec.Effects
                     return;
 
                 (Position + Direction * Age).glTranslate();
-                GL.Color4(1f, 1f, 1f, Age);
+                GL.Color4(1f, 1f, 1f, Age * Alpha);
 
                 GL.Rotate(Age * Spin, 0, 0, 1);
 
@@ -162,14 +164,14 @@ namespace Talnetec.Effects
             float cy = (float)rnd.NextDouble() - 0.5f;
             float cz = (float)rnd.NextDouble() - 0.5f;
             Vec3 dir = new Vec3(cx, cy, cz).Normalize();
-            pp.Direction = dir * ((-0.5 + 0.5 * rnd.NextDouble()) *
+            pp.Direction = dir * ((-0.5 + rnd.NextDouble()) *
                 VelocityVar + Velocity);
-            pp.Ttl = TimeSpan.FromMilliseconds(Life + LifeVar * (-0.5 + 0.5 * rnd.NextDouble()));
-            if (pp.Ttl.Ticks == 0)
+            pp.Ttl = TimeSpan.FromMilliseconds(Life + LifeVar * (-0.5 + rnd.NextDouble()));
+            if (pp.Ttl.Ticks <= 0)
                 pp.Ttl = TimeSpan.FromMilliseconds(1);
             pp.Death = DateTime.Now + pp.Ttl;
-            pp.Spin = (float)(Spin + (-0.5 + 0.5 * rnd.NextDouble()) * SpinVar);
-            pp.Size = (float)(Size + (-0.5 + 0.5 * rnd.NextDouble()) * SizeVar);
+            pp.Spin = (float)(Spin + (-0.5 + rnd.NextDouble()) * SpinVar);
+            pp.Size = (float)(Size + (-0.5 + rnd.NextDouble()) * SizeVar);
             return pp;
         }
 
@@ -227,6 +229,7 @@ namespace Talnetec.Effects
                     setParticle(item);
 
                 GL.PushMatrix();
+                item.Alpha = vis;
                 item.Draw();
                 GL.PopMatrix();
             }
