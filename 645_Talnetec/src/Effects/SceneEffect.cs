@@ -34,7 +34,7 @@ public class SceneEffect : Effect
 		loader.DataDir = rootDirectory;
 		if(Manager<Talnetec.Core.Mesh.Scene>.ContainsKey(name) )
 		{
-			mesh3d = Manager<Talnetec.Core.Mesh.Scene>.Get(filename);
+			mesh3d = Manager<Talnetec.Core.Mesh.Scene>.Get(name);
 			return;
 		}
 		
@@ -45,7 +45,8 @@ public class SceneEffect : Effect
 		
 		mesh3d.DestroyInternalDataKeepDisplayList();
 		
-		Manager<Talnetec.Core.Mesh.Scene>.Add(filename,mesh3d);
+		if(!Manager<Talnetec.Core.Mesh.Scene>.ContainsKey(filename))
+			Manager<Talnetec.Core.Mesh.Scene>.Add(filename,mesh3d);
 
 		}
 
