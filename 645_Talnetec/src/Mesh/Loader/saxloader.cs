@@ -4,6 +4,7 @@ using System.IO.Compression;
 using System.Collections.Generic;
 using System.Xml;
 using System.Diagnostics;
+using System.Globalization;
 using Talnetec.Core;
 using Talnetec.Core.Mesh;
 using Talnetec.Core.Math3d;
@@ -42,8 +43,10 @@ public class SaxLoader
 			
 			string ext = System.IO.Path.GetExtension(fn);
 
-			XmlReader r;
+			XmlReader r = null;
 			
+			try
+			{
 			switch(ext)
 			{
 			case(".gz"):
@@ -57,8 +60,13 @@ public class SaxLoader
 				break;
 			}
 		
-			r.Close();
+			}
+			finally
+			{
+			if(r != null)
+				r.Close();
 			file.Close();
+			}
 			
 			return scene;
 		}
@@ -248,13 +256,13 @@ public class SaxLoader
 									rowindex= int.Parse(r.Value)-1;
 									break;
 								case("x"):
-									m[rowindex,0] = float.Parse(r.Value);
+									m[rowindex,0] = float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;						
 								case("y"):
-									m[rowindex,1] = float.Parse(r.Value);
+									m[rowindex,1] = float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;						
 								case("z"):
-									m[rowindex,2] = float.Parse(r.Value);
+									m[rowindex,2] = float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;						
 								default:
 									Console.Write("Ignoring Matrix Junk: ");
@@ -289,13 +297,13 @@ public class SaxLoader
 				switch(r.Name)
 					{
 					case("x"):
-						v.X = float.Parse(r.Value);
+						v.X = float.Parse(r.Value, CultureInfo.InvariantCulture);
 						break;
 					case("y"):
-						v.Y = float.Parse(r.Value);
+						v.Y = float.Parse(r.Value, CultureInfo.InvariantCulture);
 						break;
 					case("z"):
-						v.Z = float.Parse(r.Value);
+						v.Z = float.Parse(r.Value, CultureInfo.InvariantCulture);
 						break;
 					case("nx"):
 						break;
@@ -328,16 +336,16 @@ public class SaxLoader
 					case("anim"):
 						break;
 					case("w"):
-						q.W = -float.Parse(r.Value);
+						q.W = -float.Parse(r.Value, CultureInfo.InvariantCulture);
 						break;
 					case("x"):
-						q.X = float.Parse(r.Value);
+						q.X = float.Parse(r.Value, CultureInfo.InvariantCulture);
 						break;
 					case("y"):
-						q.Y = float.Parse(r.Value);
+						q.Y = float.Parse(r.Value, CultureInfo.InvariantCulture);
 						break;
 					case("z"):
-						q.Z = float.Parse(r.Value);
+						q.Z = float.Parse(r.Value, CultureInfo.InvariantCulture);
 						break;	
 					default:
 						Console.Write("Skippin Quat Attribute: ");
@@ -475,7 +483,6 @@ public class SaxLoader
 					default:
 						Console.Write("Skippin Targets node: ");
 						info(r);
-						r.Skip();
 						break;
     				}
     			r.Skip();
@@ -513,16 +520,16 @@ public class SaxLoader
 							{
 							case("time"):
 								string t = r.Value;
-								time = float.Parse(t.Substring(0,t.Length-1));
+								time = float.Parse(t.Substring(0,t.Length-1), CultureInfo.InvariantCulture);
 								break;
 							case("x"):
-								pos.X = float.Parse(r.Value);
+								pos.X = float.Parse(r.Value, CultureInfo.InvariantCulture);
 								break;
 							case("y"):
-								pos.Y = float.Parse(r.Value);
+								pos.Y = float.Parse(r.Value, CultureInfo.InvariantCulture);
 								break;
 							case("z"):
-								pos.Z = float.Parse(r.Value);
+								pos.Z = float.Parse(r.Value, CultureInfo.InvariantCulture);
 								break;
 							default:
 								Console.Write("Skippin pos key Attribute: ");
@@ -619,16 +626,16 @@ public class SaxLoader
 								{
 								case("time"):
 									string t = r.Value;
-									time = float.Parse(t.Substring(0,t.Length-1));
+									time = float.Parse(t.Substring(0,t.Length-1), CultureInfo.InvariantCulture);
 									break;
 								case("x"):
-									tmpScale.X = float.Parse(r.Value);
+									tmpScale.X = float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;
 								case("y"):
-									tmpScale.Y = float.Parse(r.Value);
+									tmpScale.Y = float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;
 								case("z"):
-									tmpScale.Z = float.Parse(r.Value);
+									tmpScale.Z = float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;
 								default:
 									Console.Write("Skippin scale key Attribute: ");
@@ -713,19 +720,19 @@ public class SaxLoader
 								{
 								case("time"):
 									string t = r.Value;
-									time = float.Parse(t.Substring(0,t.Length-1));
+									time = float.Parse(t.Substring(0,t.Length-1), CultureInfo.InvariantCulture);
 									break;
 								case("w"):
-									q.W = -float.Parse(r.Value);
+									q.W = -float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;
 								case("x"):
-									q.X = float.Parse(r.Value);
+									q.X = float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;
 								case("y"):
-									q.Y = float.Parse(r.Value);
+									q.Y = float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;
 								case("z"):
-									q.Z = float.Parse(r.Value);
+									q.Z = float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;
 								default:
 									Console.Write("Skippin rot key Attribute: ");
@@ -801,10 +808,10 @@ public class SaxLoader
 								case("w"):
 									break;
 								case("u"):
-									tc.U = float.Parse(r.Value);
+									tc.U = float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;
 								case("v"):
-									tc.V = 1.0f- float.Parse(r.Value);
+									tc.V = 1.0f- float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;
 								default:
 									Console.Write("Skippin texvertex Attribute: ");
@@ -971,13 +978,13 @@ Vec3Index vec3index;
 									c.Name = r.Value;
 									break;
 								case("nearClip"):
-									c.ClipNear = float.Parse(r.Value);
+									c.ClipNear = float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;
 								case("farClip"):
-									c.ClipFar = float.Parse(r.Value);
+									c.ClipFar = float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;
 								case("fov"):
-									c.Fov = float.Parse(r.Value);
+									c.Fov = float.Parse(r.Value, CultureInfo.InvariantCulture);
 									break;
 								default:
 									Console.Write("Skippin camera attribute: ");
