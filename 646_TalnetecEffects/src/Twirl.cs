@@ -10,13 +10,17 @@ namespace Talnetec.Effects
 		static string fragmentShaderProg =
 			@"
 uniform sampler2D Texture0;
-uniform vec2 pos;
+uniform float posx;
+uniform float posy;
 uniform float zoom;
 uniform float angle;
-uniform vec2 center;
+uniform float centerx;
+uniform float centery;
 
 void main(void)
 {
+   vec2 pos = vec2(posx, posy);
+   vec2 center = vec2(centerx, centery);
    float u = pos.x+gl_TexCoord[0].x;
    float v = pos.y+gl_TexCoord[0].y;
    
