@@ -39,13 +39,13 @@ namespace Talnetec.Effects
         [Parameter]
         public string camera { get { return m_camera; } set { m_camera = value; } }
         [Parameter]
-        public bool ShowAxis{get{ return scene3d.ShowAxis;} set { scene3d.ShowAxis = value; }}
+        public bool ShowAxis{get{ return scene3d != null && scene3d.ShowAxis;} set { if (scene3d != null) scene3d.ShowAxis = value; }}
         [Parameter]
-        public bool ShowNormals { get { return scene3d.ShowNormals; } set { scene3d.ShowNormals = value; } }
+        public bool ShowNormals { get { return scene3d != null && scene3d.ShowNormals; } set { if (scene3d != null) scene3d.ShowNormals = value; } }
         [Parameter]
-        public bool ShowLights { get { return scene3d.ShowLights; } set { scene3d.ShowLights = value; } }
+        public bool ShowLights { get { return scene3d != null && scene3d.ShowLights; } set { if (scene3d != null) scene3d.ShowLights = value; } }
         [Parameter]
-        public bool ShowGrid { get { return scene3d.ShowGrid; } set { scene3d.ShowGrid = value; } }
+        public bool ShowGrid { get { return scene3d != null && scene3d.ShowGrid; } set { if (scene3d != null) scene3d.ShowGrid = value; } }
         [Parameter]
         public int FrameCount { get { return frameCount; } set { frameCount = value; } }
         [Parameter]
