@@ -432,15 +432,20 @@ namespace Talnetec.Effects
             binReader = new BinaryReader(new BufferedStream(File.Open(filename, FileMode.Open)));
             console.WriteLine("Found " + filename);
 
-            loadHeader();
-            loadMaterials(scene.Root);
-            loadGeometry(scene.Root);
-            loadCameras(scene.Root);
-            loadLights(scene.Root);
+            try
+            {
+                loadHeader();
+                loadMaterials(scene.Root);
+                loadGeometry(scene.Root);
+                loadCameras(scene.Root);
+                loadLights(scene.Root);
 
-            console.WriteLine("Closing " + filename);
-
-            binReader.Close();
+                console.WriteLine("Closing " + filename);
+            }
+            finally
+            {
+                binReader.Close();
+            }
             return scene;
         }
     }
