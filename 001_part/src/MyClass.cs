@@ -124,7 +124,7 @@ public class MyClass : IParser
 
 	internal void Initialize()
 	{
-		pi = 3.1415;
+		pi = System.Math.PI;
 		rnd = new Random();
 		t = 0;
 		x = 0;

@@ -146,7 +146,7 @@ public class MyClass: Talnetec.Core.IParser
     
     internal void Initialize()
     {
-        pi = 3.1415;
+        pi = Math.PI;
         rnd = new Random();
         t = 0;
         x = 0;

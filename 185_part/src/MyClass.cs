@@ -70,7 +70,7 @@ public class MyClass : IParser {
 	}
 	
 	internal void _initializeInstance() {
-		pi = 3.1415;
+		pi = Math.PI;
 		rnd = new System.Random();
 		t = 0;
 		x = 0;

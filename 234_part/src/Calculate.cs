@@ -130,7 +130,7 @@ public class MyClass : Talnetec.Core.IParser
     }
     internal void InitializeComponent()
     {
-        this.pi = 3.1415;
+        this.pi = Math.PI;
         this.rnd = new Random();
         this.t = 0;
         this.x = 0;

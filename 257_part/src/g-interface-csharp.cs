@@ -53,7 +53,7 @@ public class MyClass : Talnetec.Core.IParser {
 
     // set it all up
    		internal void Initialize() {
-			pi = 3.1415; 
+			pi = Math.PI; 
             rnd = new System.Random(); 
 			t = 0;  x = 0; y = 0; z = 0; 
 		} // end intialize.

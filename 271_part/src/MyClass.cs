@@ -29,7 +29,7 @@ public class MyClass : IParser
     
     internal void Initialize()
     {
-        this.pi =  3.1415;
+        this.pi =  System.Math.PI;
         this.rnd =  new Random();
         this.t =  0;
         this.x =  0;

@@ -212,7 +212,7 @@ public class MyClass : IParser
 
 	public MyClass()
 	{
-		pi = 3.1415;
+		pi = Math.PI;
 		rnd = new Random();
 		t = 0;
 		x = 0;

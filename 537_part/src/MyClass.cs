@@ -128,7 +128,7 @@ public class MyClass : Talnetec.Core.IParser
     }
     internal void InitializeFields()
     {
-        pi = 3.1415;
+        pi = System.Math.PI;
         rnd = new System.Random();
         t = 0;
         x = 0;

@@ -109,7 +109,7 @@ public   class MyClass: Talnetec.Core.IParser {
    }
    
    internal void InitializeFields() {
-      pi = 3.1415;
+      pi = Math.PI;
       rnd = (new Random());
       t = ((float)(0));
       x = ((float)(0));

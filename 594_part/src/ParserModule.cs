@@ -150,7 +150,7 @@ public class MyClass : IParser
 
     internal void InitializeFields()
     {
-        pi = 3.1415;
+        pi = Math.PI;
         rnd = new Random();
         t = 0;
         x = 0;
