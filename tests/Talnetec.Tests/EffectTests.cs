@@ -95,6 +95,9 @@ namespace Talnetec.Tests
                 byte[] before = Gl.Pixels(tex);
                 Core.Core.EffectManager.Draw(TimeSpan.FromSeconds(1));
                 Assert.Equal(before, Gl.Pixels(tex));
+                // 512 by 512 pixels fill the effect's first buffer: the last one is its last element.
+                ((Effects.Blur)Core.Core.EffectManager.Effects[0]).texture = TextureManager.NewTextureFramebuffer(512, 512, "blur.big");
+                Core.Core.EffectManager.Draw(TimeSpan.FromSeconds(1));
             });
         }
 

@@ -19,11 +19,13 @@ namespace Talnetec.Effects {
             int[] width = new int[1], height = new int[1];
             GL.GetTexLevelParameter(TextureTarget.Texture2D, 0, GetTextureParameter.TextureWidth, width);
             GL.GetTexLevelParameter(TextureTarget.Texture2D, 0, GetTextureParameter.TextureHeight, height);
+            if (data.Length < width[0] * height[0])
+                data = new uint[width[0] * height[0]];
             GL.GetTexImage(TextureTarget.Texture2D, 0, PixelFormat.Rgba, PixelType.UnsignedByte, data);
             short aX = Convert.ToInt16(lengthX.Get(Timer));
             int aY = Convert.ToInt32(lengthY.Get(Timer));
             unchecked {
-                int p = width[0];
+                int p = width[0] - 1;
                 for (int j = 1; j < height[0]; j++) {
                     p++;
                     for (int i = 1; i < width[0]; i++) {
