@@ -185,7 +185,7 @@ namespace Talnetec.Core
 			}
 		}
 
-		public void Destroy()
+		public virtual void Destroy()
 		{
 			if (hasId)
 			{

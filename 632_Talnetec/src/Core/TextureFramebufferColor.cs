@@ -77,6 +77,12 @@ namespace Talnetec.Core
 					throw new Error("FBO init: Programming error; will fail on all hardware");
 			}
 		}
+		public override void Destroy()
+		{
+			GL.Ext.DeleteFramebuffers(1, ref fb);
+			GL.Ext.DeleteRenderbuffers(1, ref depth_rb);
+			base.Destroy();
+		}
 		protected static TraceSource console = Logger.get("TextureFramebufferColor");
 
 	}

@@ -71,5 +71,11 @@ namespace Talnetec.Core
 				throw new Error("FBO init: Programming error; will fail on all hardware: " + stat);
 			}
 		}
+
+		public override void Destroy()
+		{
+			GL.DeleteFramebuffers(1, ref fb);
+			base.Destroy();
+		}
 	}
 }
