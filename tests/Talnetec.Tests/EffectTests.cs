@@ -95,6 +95,22 @@ namespace Talnetec.Tests
                 byte[] before = Gl.Pixels(tex);
                 Core.Core.EffectManager.Draw(TimeSpan.FromSeconds(1));
                 Assert.Equal(before, Gl.Pixels(tex));
+                // 512 by 512 pixels fill the effect's first buffer: the last one is its last element.
+                ((Effects.Blur)Core.Core.EffectManager.Effects[0]).texture = TextureManager.NewTextureFramebuffer(512, 512, "blur.big");
+                Core.Core.EffectManager.Draw(TimeSpan.FromSeconds(1));
+            });
+        }
+
+        [Fact]
+        public void HsvWithItsDefaultsKeepsTheIntensityOfItsImage()
+        {
+            Gl.Run(() =>
+            {
+                Load("hsv", "<effect name='h' type='Hsv' start='0' stop='10'><rendertarget texture='hsv.frame'/><parameter name='Image' type='texture' value='hsv.tex'/></effect>");
+                Core.Core.EffectManager.Draw(TimeSpan.FromSeconds(1));
+                byte[] frame = Gl.Pixels(Manager<Texture>.Get("hsv.frame"));
+                // The navy squares (0, 0, 128) keep their sum of 128; at full intensity every pixel has a channel at 255.
+                Assert.Contains(Enumerable.Range(0, frame.Length / 4), i => frame[4 * i] + frame[4 * i + 1] + frame[4 * i + 2] < 200);
             });
         }
 

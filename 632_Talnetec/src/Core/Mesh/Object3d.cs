@@ -96,7 +96,7 @@ namespace Talnetec.Core.Mesh
 
 
                     Vec3 T = P1 - P;
-                    float A = TexChannels[0][f.TexCoord[0, i]].X;
+                    float A = TexChannels[0][f.TexCoord[0, (i + 1) % 3]].X - TexChannels[0][f.TexCoord[0, i]].X;
                     Vec3 Tn = new Vec3();
                     if (A == 0.0f) A += 0.00000000001f;
                     Tn = T / A;
@@ -201,6 +201,8 @@ namespace Talnetec.Core.Mesh
 			   	Vertices[face.Vertex[2]].glVertex(Normals[face.Normal[2]], 5.0f);
 			   	
 			   	// Tangent Vectors
+			   	if (Tangents != null)
+			   	{
 			   	Gl.glColor4f(0.0f, 1.0f, 0.0f, 0.8f);
 			   	Vertices[face.Vertex[0]].glVertex();
 			   	Vertices[face.Vertex[0]].glVertex(Tangents[face.Normal[0]], 5.0f);
@@ -208,6 +210,7 @@ namespace Talnetec.Core.Mesh
 			   	Vertices[face.Vertex[1]].glVertex(Tangents[face.Normal[1]], 5.0f);
 			   	Vertices[face.Vertex[2]].glVertex();
 			   	Vertices[face.Vertex[2]].glVertex(Tangents[face.Normal[2]], 5.0f);
+			   	}
 			   }
 			   Gl.glEnd();
 			   Gl.glColor4f(1.0f, 1.0f, 1.0f, 1.0f);
