@@ -238,12 +238,12 @@ public class DDSFile {
 			GL.TexParameter(textureTarget, TextureParameterName.TextureMagFilter, (int)magFilter);
 			int miplevel = 0;
 			do {
-				byte[] btyes = loadData(out mipWidth, out mipHeight, out bpp, miplevel, out format);
+				byte[] bytes = loadData(out mipWidth, out mipHeight, out bpp, miplevel, out format);
 
 				if (fourcc == "")
-					GL.TexImage2D<byte>(textureTarget, miplevel, format, mipWidth, mipHeight, 0, PixelFormat.Bgra, PixelType.UnsignedByte, btyes);
+					GL.TexImage2D<byte>(textureTarget, miplevel, format, mipWidth, mipHeight, 0, PixelFormat.Bgra, PixelType.UnsignedByte, bytes);
 				else
-					GL.CompressedTexImage2D<byte>(textureTarget, miplevel, format, mipWidth, mipHeight, 0, btyes.Length, btyes);
+					GL.CompressedTexImage2D<byte>(textureTarget, miplevel, format, mipWidth, mipHeight, 0, bytes.Length, bytes);
 
 				miplevel++;
 			} while (haveMipMaps && miplevel < ddsurf.dwMipMapCount);
@@ -280,12 +280,12 @@ public class DDSFile {
 				default: throw new Error("Can not compute.");
 				}
 				do {
-					byte[] btyes = loadData(out mipWidth, out mipHeight, out bpp, miplevel, out format);
+					byte[] bytes = loadData(out mipWidth, out mipHeight, out bpp, miplevel, out format);
 
 					if (fourcc == "")
-						GL.TexImage2D<byte>(tmpTarget, miplevel, format, mipWidth, mipHeight, 0, PixelFormat.Bgra, PixelType.UnsignedByte, btyes);
+						GL.TexImage2D<byte>(tmpTarget, miplevel, format, mipWidth, mipHeight, 0, PixelFormat.Bgra, PixelType.UnsignedByte, bytes);
 					else
-						GL.CompressedTexImage2D<byte>(tmpTarget, miplevel, format, mipWidth, mipHeight, 0, btyes.Length, btyes);
+						GL.CompressedTexImage2D<byte>(tmpTarget, miplevel, format, mipWidth, mipHeight, 0, bytes.Length, bytes);
 					miplevel++;
 				} while (haveMipMaps && miplevel < ddsurf.dwMipMapCount);
 			}
