@@ -38,6 +38,10 @@ namespace Talnetec.Core
         /// </summary>
         List<int> _cursor = new List<int>(); // where we at
         /// <summary>
+        /// The file's tempo changes of all tracks, in time order, for converting positions to ticks.
+        /// </summary>
+        List<TempoEvent> _tempos = new List<TempoEvent>();
+        /// <summary>
         /// Filled by the device callback and emptied in `tickLive`. Every access takes a lock on
         /// the queue.
         /// </summary>
@@ -55,11 +59,20 @@ namespace Talnetec.Core
             // Creates one cursor per track, each at 0. `Open` must run before ticking or seeking
             // can affect anything.
             _cursor.Clear();
+            _tempos.Clear();
             MidiEventCollection events = _midiFile.Events;
             for (int i = 0; i < events.Tracks; i++)
             {
                 _cursor.Add(0);
+                foreach (MidiEvent e in events[i])
+                {
+                    if (e is TempoEvent)
+                    {
+                        _tempos.Add((TempoEvent)e);
+                    }
+                }
             }
+            _tempos.Sort((a, b) => a.AbsoluteTime.CompareTo(b.AbsoluteTime));
         }
 
         private void raiseInfo(string info)
@@ -103,24 +116,11 @@ namespace Talnetec.Core
         }
         private long msToTicks(double ms)
         {
-            MidiEventCollection events = _midiFile.Events;
-            List<TempoEvent> tempos = new List<TempoEvent>();
-            for (int t = 0; t < events.Tracks; t++)
-            {
-                foreach (MidiEvent e in events[t])
-                {
-                    if (e is TempoEvent)
-                    {
-                        tempos.Add((TempoEvent)e);
-                    }
-                }
-            }
-            tempos.Sort((a, b) => a.AbsoluteTime.CompareTo(b.AbsoluteTime));
             double ppq = _midiFile.DeltaTicksPerQuarterNote;
             long tick = 0;
             double elapsed = 0;
             double usPerQuarter = 500000;
-            foreach (TempoEvent te in tempos)
+            foreach (TempoEvent te in _tempos)
             {
                 double segMs = (te.AbsoluteTime - tick) * usPerQuarter / 1000.0 / ppq;
                 if (elapsed + segMs > ms)
