@@ -27,5 +27,26 @@ namespace Talnetec.Tests
                 Log.Logger.GeneralWroteEvent -= handler;
             }
         }
+
+        [Fact]
+        public void ConsoleLoggerWritesAWarningAsItDoesAnError()
+        {
+            Configuration.get().Logger = typeof(Log.Console);
+            var output = new System.IO.StringWriter();
+            var old = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                Log.Logger logger = Log.Logger.GetLogger("default");
+                logger.WriteLine(Log.Logger.SeverityType.Warning, "low memory");
+                logger.Error("no music");
+            }
+            finally
+            {
+                Console.SetOut(old);
+            }
+            Assert.Contains("WARNING:low memory", output.ToString());
+            Assert.Contains("ERROR:no music", output.ToString());
+        }
     }
 }

@@ -29,7 +29,8 @@ namespace Talnetec.Core.Log{
 					break;
 				
 				default:
-					throw new Error("severity type not supported:" + severity);
+					System.Console.WriteLine(severity.ToString().ToUpper() + ":" + body );
+					break;
 			}
 		}
 	}
