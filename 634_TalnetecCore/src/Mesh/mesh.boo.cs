@@ -321,8 +321,8 @@ public class Light: SceneNode
 		GL.Lightv(ln, LightParameter.Ambient, (Color * Multiplier).Array() );
 		GL.Lightv(ln, LightParameter.Diffuse, (Color * Multiplier).Array() );
 		GL.Lightv(ln, LightParameter.Specular, (diffuse * Multiplier).Array() );
-		GL.Light(ln, LightParameter.SpotExponent, 1);
-		GL.Light(ln,  LightParameter.SpotCutoff, (float) 0.01f);
+		GL.Light(ln, LightParameter.ConstantAttenuation, 1);
+		GL.Light(ln,  LightParameter.LinearAttenuation, (float) 0.01f);
 		#endregion
 		
 		Vec3 pos = new Vec3(Position);
